@@ -3,7 +3,6 @@ using System.Data;
 using Brisalin.LANLEVO.PRD.Basics.DataAccess;
 using Brisalin.LANLEVO.PRD.Service.CommonModuleLogic;
 using Brisalin.LANLEVO.PRD.Service.DataModels;
-using Brisalin.LANLEVO.PRD.Service.Utilities;
 using Brisalin.LANLEVO.PRD.WCF.DataModels;
 using Oracle.DataAccess.Client;
 using Brisalin.LANLEVO.PRD.Basics.BaseResources.Constant;

@@ -9,7 +9,7 @@ using Oracle.DataAccess.Client;
 
 namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 {
-    public static class HRModuleDAL
+    public static partial class HRModuleDAL
     {
         #region 工资管理
         /// <summary>

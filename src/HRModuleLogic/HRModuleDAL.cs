@@ -4,7 +4,6 @@ using System.Text;
 using Brisalin.LANLEVO.PRD.Basics.BaseResources.Constant;
 using Brisalin.LANLEVO.PRD.Basics.DataAccess;
 using Brisalin.LANLEVO.PRD.Service.DataModels;
-using Brisalin.LANLEVO.PRD.Utilities;
 using Brisalin.LANLEVO.PRD.WCF.DataModels;
 using Oracle.DataAccess.Client;
 

@@ -3,7 +3,6 @@ using System.Data;
 using Brisalin.LANLEVO.PRD.Basics.DataAccess;
 using Oracle.DataAccess.Client;
 using Brisalin.LANLEVO.PRD.WCF.DataModels;
-using Brisalin.LANLEVO.PRD.Library.Common;
 using Brisalin.LANLEVO.PRD.Service.DataModels;
 
 namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic

@@ -3,7 +3,6 @@ using System.Text;
 using System.Data;
 using System.Data.SqlClient;
 using Brisalin.LANLEVO.PRD.Basics.DataAccess;
-using Brisalin.LANLEVO.PRD.Service.UtilitiesModuleLogic;
 using Brisalin.LANLEVO.PRD.WCF.DataModels;
 using Brisalin.LANLEVO.PRD.Service.DataModels;
 using Oracle.DataAccess.Client;
@@ -25,6 +24,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
             IDBTransaction idbTransaction = ClsDbFactory.CreateDBTransaction(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
+                idbTransaction.Connect();
                 StringBuilder strSql = new StringBuilder();
                 strSql.Append(@"Update TP_SSM_SalarySettlement Set Remarks = :Remarks,AdjustmentAmount = :AdjustmentAmount,TotalAmount = :TotalAmount
                                 Where SalarySettlementID = :SalarySettlementID");
@@ -74,6 +74,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
             IDBTransaction idbTransaction = ClsDbFactory.CreateDBTransaction(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
+                idbTransaction.Connect();
                 StringBuilder strSql = new StringBuilder();
                 strSql.Append(@"Update TP_SSM_StaffSalary Set AuditStatus = :AuditStatus,
                                 Auditor = :Auditor,AuditlDate = :AuditlDate

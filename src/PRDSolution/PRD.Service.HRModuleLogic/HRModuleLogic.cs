@@ -9,7 +9,7 @@ using Brisalin.LANLEVO.PRD.Basics.BaseResources.Constant;
 using Brisalin.LANLEVO.PRD.Basics.DataAccess;
 using Brisalin.LANLEVO.PRD.Basics.Library;
 using Brisalin.LANLEVO.PRD.WCF.DataModels;
-using Brisalin.LANLEVO.PRD.WCF.DataModels.WCFConstant;
+using static Brisalin.LANLEVO.PRD.WCF.DataModels.WCFConstant;
 
 namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 {

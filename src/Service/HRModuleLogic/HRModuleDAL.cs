@@ -7,14 +7,12 @@ using Brisalin.LANLEVO.PRD.Basics.DataAccess;
 using Brisalin.LANLEVO.PRD.Basics.BaseResources.Constant;
 using Brisalin.LANLEVO.PRD.WCF.DataModels;
 using Oracle.DataAccess.Client;
-using Brisalin.LANLEVO.PRD.Library;
-using Brisalin.LANLEVO.PRD.Utilities;
 using Brisalin.LANLEVO.PRD.Service.CommonModuleLogic;
 using Brisalin.LANLEVO.PRD.Service.DataModels;
 
 namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 {
-    public static class HRModuleDAL
+    public static partial class HRModuleDAL
     {
         #region 新增
 

@@ -5,8 +5,6 @@ using System;
 using System.Data;
 using System.Linq;
 using Brisalin.LANLEVO.PRD.Basics.DataAccess;
-using Brisalin.LANLEVO.PRD.Basics.Util;
-using Brisalin.LANLEVO.PRD.Utilities;
 using Brisalin.LANLEVO.PRD.Service.CommonModuleLogic;
 
 

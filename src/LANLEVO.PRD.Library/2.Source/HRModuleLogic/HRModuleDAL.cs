@@ -5,7 +5,6 @@ using Brisalin.LANLEVO.PRD.WCF.DataModels;
 using Oracle.DataAccess.Client;
 using System.Data;
 using Brisalin.LANLEVO.PRD.Service.DataModels;
-using Brisalin.LANLEVO.PRD.Service.Basics;
 
 namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 {

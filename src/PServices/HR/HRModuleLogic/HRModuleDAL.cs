@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using Brisalin.LANLEVO.PRD.Basics.DataAccess;
-using Brisalin.LANLEVO.PRD.Service.DataModels.HRModuleModels;
 using Brisalin.LANLEVO.PRD.Service.DataModels;
 using Oracle.DataAccess.Client;
 

@@ -1,0 +1,70 @@
+// Oracle connection of the data-access layer (ODP.NET), serving both IDBConnection and IDBTransaction.
+using System;
+using System.Data;
+using Oracle.DataAccess.Client;
+
+namespace Brisalin.LANLEVO.PRD.Basics.DataAccess
+{
+    public class ClsOracleDb : IDBConnection, IDBTransaction
+    {
+        private readonly OracleConnection connection;
+        private OracleTransaction transaction;
+
+        public ClsOracleDb(string connectionString)
+        {
+            connection = new OracleConnection(connectionString);
+        }
+
+        public ConnectionState ConnState => connection.State;
+
+        public void Open() => connection.Open();
+
+        public void Close() => connection.Close();
+
+        public void Connect()
+        {
+            connection.Open();
+            transaction = connection.BeginTransaction();
+        }
+
+        public void Commit() => transaction.Commit();
+
+        public void Rollback() => transaction.Rollback();
+
+        public void Disconnect() => connection.Close();
+
+        public int ExecuteNonQuery(string sql, IDataParameter[] parameters) => CreateCommand(sql, parameters).ExecuteNonQuery();
+
+        public DataSet ExecStoredProcedure(string procedureName, IDataParameter[] parameters)
+        {
+            OracleCommand command = CreateCommand(procedureName, parameters);
+            command.CommandType = CommandType.StoredProcedure;
+            return Fill(command);
+        }
+
+        public DataSet GetSqlResultToDs(string sql, IDataParameter[] parameters) => Fill(CreateCommand(sql, parameters));
+
+        public DataTable GetSqlResultToDt(string sql, IDataParameter[] parameters) => GetSqlResultToDs(sql, parameters).Tables[0];
+
+        public string GetSqlResultToStr(string sql, IDataParameter[] parameters = null) => Convert.ToString(GetSqlResultToObj(sql, parameters));
+
+        public object GetSqlResultToObj(string sql, IDataParameter[] parameters) => CreateCommand(sql, parameters).ExecuteScalar();
+
+        private OracleCommand CreateCommand(string sql, IDataParameter[] parameters)
+        {
+            OracleCommand command = new OracleCommand(sql, connection) { BindByName = true };
+            foreach (OracleParameter parameter in parameters ?? new IDataParameter[0])
+            {
+                command.Parameters.Add(parameter);
+            }
+            return command;
+        }
+
+        private static DataSet Fill(OracleCommand command)
+        {
+            DataSet dataSet = new DataSet();
+            new OracleDataAdapter(command).Fill(dataSet);
+            return dataSet;
+        }
+    }
+}
