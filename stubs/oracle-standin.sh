@@ -20,7 +20,7 @@ mariadb-install-db --no-defaults --datadir="$data/db" --user="$(id -un)" >/dev/n
 mariadbd --no-defaults --datadir="$data/db" --socket="$data/sock" --pid-file="$data/pid" \
   --port="$port" --bind-address=127.0.0.1 --user="$(id -un)" --lower-case-table-names=1 \
   --sql-mode=ORACLE,EMPTY_STRING_IS_NULL --character-set-server=utf8mb4 \
-  --collation-server=utf8mb4_general_ci --log-error="$data/error.log" &
+  --collation-server=utf8mb4_general_ci --log-error="$data/error.log" 2>>"$data/error.log" &
 stop() { kill "$(cat "$data/pid" 2>/dev/null || echo $!)" 2>/dev/null; wait 2>/dev/null; rm -rf "$data"; }
 trap stop EXIT
 for _ in $(seq 100); do [ -S "$data/sock" ] && break; sleep 0.2; done
@@ -28,7 +28,7 @@ for _ in $(seq 100); do [ -S "$data/sock" ] && break; sleep 0.2; done
 sql() { mariadb --no-defaults --socket="$data/sock" -u root --default-character-set=utf8mb4 "$@"; }
 sql -e "CREATE DATABASE prd; CREATE USER prd@'127.0.0.1' IDENTIFIED BY 'prd'; GRANT ALL ON prd.* TO prd@'127.0.0.1';"
 for f in "$here"/oracle-builtins.sql "$root"/src/Database/*.sql; do
-  [ -f "$f" ] && sql prd < "$f"
+  sql prd < "$f"
 done
 
 export ORACLE_STANDIN_CS="Server=127.0.0.1;Port=$port;Database=prd;User ID=prd;Password=prd;CharacterSet=utf8mb4"
