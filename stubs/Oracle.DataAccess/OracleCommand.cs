@@ -98,5 +98,7 @@ namespace Oracle.DataAccess.Client
 
         /// <summary>One table per result set, so one per RefCursor of a procedure.</summary>
         public int Fill(DataSet dataSet) => new MySqlDataAdapter(command.ToMySqlCommand()).Fill(dataSet);
+
+        public int Fill(DataTable dataTable) => new MySqlDataAdapter(command.ToMySqlCommand()).Fill(dataTable);
     }
 }

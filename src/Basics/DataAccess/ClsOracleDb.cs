@@ -44,7 +44,15 @@ namespace Brisalin.LANLEVO.PRD.Basics.DataAccess
 
         public DataSet GetSqlResultToDs(string sql, IDataParameter[] parameters) => Fill(CreateCommand(sql, parameters));
 
-        public DataTable GetSqlResultToDt(string sql, IDataParameter[] parameters) => GetSqlResultToDs(sql, parameters).Tables[0];
+        /// <summary>
+        /// 查询结果（不属于任何DataSet）
+        /// </summary>
+        public DataTable GetSqlResultToDt(string sql, IDataParameter[] parameters)
+        {
+            DataTable dataTable = new DataTable();
+            new OracleDataAdapter(CreateCommand(sql, parameters)).Fill(dataTable);
+            return dataTable;
+        }
 
         public string GetSqlResultToStr(string sql, IDataParameter[] parameters = null) => Convert.ToString(GetSqlResultToObj(sql, parameters));
 
