@@ -15,11 +15,22 @@ namespace Brisalin.LANLEVO.PRD.Basics.DataAccess
             connection = new OracleConnection(connectionString);
         }
 
-        public ConnectionState ConnState => connection.State;
+        public ConnectionState ConnState
+        {
+            get { return connection.State; }
+        }
 
-        public void Open() => connection.Open();
+        #region 连接、事务
 
-        public void Close() => connection.Close();
+        public void Open()
+        {
+            connection.Open();
+        }
+
+        public void Close()
+        {
+            connection.Close();
+        }
 
         public void Connect()
         {
@@ -27,22 +38,45 @@ namespace Brisalin.LANLEVO.PRD.Basics.DataAccess
             transaction = connection.BeginTransaction();
         }
 
-        public void Commit() => transaction.Commit();
+        public void Commit()
+        {
+            transaction.Commit();
+        }
 
-        public void Rollback() => transaction.Rollback();
+        public void Rollback()
+        {
+            transaction.Rollback();
+        }
 
-        public void Disconnect() => connection.Close();
+        public void Disconnect()
+        {
+            connection.Close();
+        }
 
-        public int ExecuteNonQuery(string sql, IDataParameter[] parameters) => CreateCommand(sql, parameters).ExecuteNonQuery();
+        #endregion
+
+        #region 执行
+
+        public int ExecuteNonQuery(string sql, IDataParameter[] parameters)
+        {
+            return CreateCommand(sql, parameters).ExecuteNonQuery();
+        }
 
         public DataSet ExecStoredProcedure(string procedureName, IDataParameter[] parameters)
         {
             OracleCommand command = CreateCommand(procedureName, parameters);
             command.CommandType = CommandType.StoredProcedure;
-            return Fill(command);
+            DataSet dataSet = new DataSet();
+            new OracleDataAdapter(command).Fill(dataSet);
+            return dataSet;
         }
 
-        public DataSet GetSqlResultToDs(string sql, IDataParameter[] parameters) => Fill(CreateCommand(sql, parameters));
+        public DataSet GetSqlResultToDs(string sql, IDataParameter[] parameters)
+        {
+            DataSet dataSet = new DataSet();
+            new OracleDataAdapter(CreateCommand(sql, parameters)).Fill(dataSet);
+            return dataSet;
+        }
 
         /// <summary>
         /// 查询结果（不属于任何DataSet）
@@ -54,13 +88,20 @@ namespace Brisalin.LANLEVO.PRD.Basics.DataAccess
             return dataTable;
         }
 
-        public string GetSqlResultToStr(string sql, IDataParameter[] parameters = null) => Convert.ToString(GetSqlResultToObj(sql, parameters));
+        public string GetSqlResultToStr(string sql, IDataParameter[] parameters = null)
+        {
+            return Convert.ToString(GetSqlResultToObj(sql, parameters));
+        }
 
-        public object GetSqlResultToObj(string sql, IDataParameter[] parameters) => CreateCommand(sql, parameters).ExecuteScalar();
+        public object GetSqlResultToObj(string sql, IDataParameter[] parameters)
+        {
+            return CreateCommand(sql, parameters).ExecuteScalar();
+        }
 
         private OracleCommand CreateCommand(string sql, IDataParameter[] parameters)
         {
-            OracleCommand command = new OracleCommand(sql, connection) { BindByName = true };
+            OracleCommand command = new OracleCommand(sql, connection);
+            command.BindByName = true;
             foreach (OracleParameter parameter in parameters ?? new IDataParameter[0])
             {
                 command.Parameters.Add(parameter);
@@ -68,11 +109,6 @@ namespace Brisalin.LANLEVO.PRD.Basics.DataAccess
             return command;
         }
 
-        private static DataSet Fill(OracleCommand command)
-        {
-            DataSet dataSet = new DataSet();
-            new OracleDataAdapter(command).Fill(dataSet);
-            return dataSet;
-        }
+        #endregion
     }
 }
