@@ -29,6 +29,10 @@ namespace Brisalin.LANLEVO.PRD.Service.CommonModuleLogic
                 OracleParameter[] parms = { new OracleParameter(":AccountID", OracleDbType.Int32, sUserInfo.AccountID, ParameterDirection.Input) };
                 return Convert.ToDateTime(conn.GetSqlResultToStr(sql, parms));
             }
+            catch (Exception err)
+            {
+                throw err;
+            }
             finally
             {
                 if (conn.ConnState == ConnectionState.Open)
