@@ -185,7 +185,16 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic.Tests
             Assert.Equal(staffID.ToString(), result.Result);
             Assert.Equal(3m, Staff(staffID)["StaffStatus"]);
             Assert.Equal(new DateTime(2026, 11, 30), Staff(staffID)["TurnoverDate"]);
-            Assert.Equal("一键导入离职", HRModuleLogic.SearchHrStaffAndRecord(new SearchStaffEntity { StaffID = staffID }, user).Tables[0].Rows[0]["Remarks"]);
+            DataRow record = HRModuleLogic.SearchHrStaffAndRecord(new SearchStaffEntity { StaffID = staffID }, user).Tables[0].Rows[0];
+            Assert.Equal("一键导入离职", record["Remarks"]);
+            Assert.Equal(2m, record["OriginalStaffStatus"]);
+
+            request.Data = new DataSet();
+            request.Data.Tables.Add().Columns.Add("员工编码");
+            request.Data.Tables[0].Rows.Add("NOBODY");
+            result = HRModuleDAL.ImportStaffTurnover(request, user);
+            Assert.Equal(ServiceResultStatus.参数信息不完整, result.Status);
+            Assert.EndsWith(Environment.NewLine + "NOBODY", result.Message);
         }
 
         [Fact]

@@ -328,6 +328,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     if (dt != null && dt.Rows.Count > 0)
                     {
                         dr["StaffID"] = dt.Rows[0][0];
+                        sre.Result += dr["StaffID"] + ",";
                     }
                     else
                     {
@@ -336,35 +337,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     }
                 }
 
-                int count = 0;
-                sqlUpdate = string.Empty;
-                IDataParameter[] ip = null;
-                foreach (DataRow dr in dtMain.Rows)
-                {
-                    if (dr["StaffID"] == DBNull.Value)
-                    {
-                        continue;
-                    }
-                    DateTime date;
-                    //离职日期
-                    if (!DateTime.TryParse(dr["离职日期"] + "", out date))
-                    {
-                        date = DateTime.Now;
-                    }
-                    //更新员工状态sql
-                    sqlUpdate = @" UPDATE TP_HR_Staff 
-									SET StaffStatus = 3,
-									TurnoverDate = :TurnoverDate
-									WHERE StaffID = :StaffID";
-                    ip = new OracleParameter[]
-				{
-					new OracleParameter(":TurnoverDate",OracleDbType.Date,date,ParameterDirection.Input),
-					new OracleParameter(":StaffID",OracleDbType.Int32,dr["StaffID"],ParameterDirection.Input)
-				};
-                    count += iDBTransaction.ExecuteNonQuery(sqlUpdate, ip);
-                    sre.Result += dr["StaffID"] + ",";
-                }
-                sre.Result = string.Concat(sre.Result).Substring(0, string.Concat(sre.Result).Length - 1);
+                sre.Result = string.Concat(sre.Result).TrimEnd(',');
 
                 StaffRecordEntity sre2 = new StaffRecordEntity();
                 sre2.RecordDate = DateTime.Now;
@@ -392,7 +365,36 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 					new OracleParameter(":UpdateUserID",OracleDbType.Int32,sUserInfo.UserID,ParameterDirection.Input)
 				};
 
-                count1 = iDBTransaction.ExecuteNonQuery(sqlUpdate, p1);
+                if (sre.Result.Length > 0)
+                    count1 = iDBTransaction.ExecuteNonQuery(sqlUpdate, p1);
+
+                int count = 0;
+                sqlUpdate = string.Empty;
+                IDataParameter[] ip = null;
+                foreach (DataRow dr in dtMain.Rows)
+                {
+                    if (dr["StaffID"] == DBNull.Value)
+                    {
+                        continue;
+                    }
+                    DateTime date;
+                    //离职日期
+                    if (!DateTime.TryParse(dr["离职日期"] + "", out date))
+                    {
+                        date = DateTime.Now;
+                    }
+                    //更新员工状态sql
+                    sqlUpdate = @" UPDATE TP_HR_Staff 
+									SET StaffStatus = 3,
+									TurnoverDate = :TurnoverDate
+									WHERE StaffID = :StaffID";
+                    ip = new OracleParameter[]
+				{
+					new OracleParameter(":TurnoverDate",OracleDbType.Date,date,ParameterDirection.Input),
+					new OracleParameter(":StaffID",OracleDbType.Int32,dr["StaffID"],ParameterDirection.Input)
+				};
+                    count += iDBTransaction.ExecuteNonQuery(sqlUpdate, ip);
+                }
 
 
                 iDBTransaction.Commit();
