@@ -206,6 +206,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic.Tests
             StaffRecordEntity record = NewRecord(staff, 2);
             record.TargetJobs = NewID();
 
+            Assert.Equal(-3, HRModuleDAL.SaveTargetJobInfo(record, NewUser(), WCFConstant.FormMode.Insert).OperateStatus);
             record.StaffRecordID = HRModuleDAL.SaveTargetJobInfo(record, user, WCFConstant.FormMode.Insert).HRStaffRecordID;
             Assert.Equal(-1, HRModuleDAL.SaveTargetJobInfo(record, user, WCFConstant.FormMode.Insert).OperateStatus);
             record.OPTimeStamp = DateTime.Now;
@@ -243,21 +244,33 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic.Tests
             record.TargetOrganizationID = NewID();
             record.TargetJobs = -1000;
             record.TargetPost = -1000;
+            record.ExProbationEndDate = DateTime.Today.AddDays(30);
 
+            Assert.Equal(-3, HRModuleDAL.SaveTargetOrganizationInfo(record, NewUser(), WCFConstant.FormMode.AddMode).OperateStatus);
             record.StaffRecordID = HRModuleDAL.SaveTargetOrganizationInfo(record, user, WCFConstant.FormMode.AddMode).HRStaffRecordID;
             record.OPTimeStamp = DateTime.Now;
             Assert.Equal(-2, HRModuleDAL.SaveTargetOrganizationInfo(record, user, WCFConstant.FormMode.EditMode).OperateStatus);
             record.OPTimeStamp = (DateTime)Record(record.StaffRecordID)["OPTimeStamp"];
             Assert.Equal(-3, HRModuleDAL.SaveHRStaffOrganizationApprovalInfo(staffID, DateTime.Now, record, true, "", user).OperateStatus);
 
-            HRResultEntity result = HRModuleDAL.SaveHRStaffOrganizationApprovalInfo(staffID, (DateTime)staff["OPTimeStamp"], record, true, "同意", user);
+            HRResultEntity result = HRModuleDAL.SaveHRStaffOrganizationApprovalInfo(staffID, (DateTime)Staff(staffID)["OPTimeStamp"], record, true, "同意", user);
 
-            Assert.Equal(3, result.OperateStatus);
+            Assert.Equal(4, result.OperateStatus);
             DataRow moved = Staff(staffID);
             Assert.Equal((decimal)record.TargetOrganizationID, moved["OrganizationID"]);
             Assert.Equal(staff["Jobs"], moved["Jobs"]);
             Assert.Equal(staff["Post"], moved["Post"]);
             Assert.Equal(3m, Record(record.StaffRecordID)["ApprovalStatus"]);
+            Assert.Equal(staff["Jobs"], Query("select JobsID from TP_HR_StaffProbation where StaffID = " + staffID).Rows[0][0]);
+
+            DataRow approvedStaff = AddWorkingStaff(user, "O002");
+            record = NewRecord(approvedStaff, 3, 3);
+            record.TargetOrganizationID = NewID();
+            record.TargetJobs = -1000;
+            record.TargetPost = -1000;
+            record.ExProbationEndDate = DateTime.Today.AddDays(30);
+            HRModuleDAL.SaveTargetOrganizationInfo(record, user, WCFConstant.FormMode.AddMode);
+            Assert.Equal(approvedStaff["Jobs"], Query("select JobsID from TP_HR_StaffProbation where StaffID = " + record.StaffID).Rows[0][0]);
         }
 
         [Fact]

@@ -24,7 +24,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
             try
             {
                 dt.Connect();
-                string query = "SELECT Count(*) FROM TP_HR_Staff WHERE AccountID = :AccountID AND StaffID = :staffID";
+                string query = "SELECT StaffID FROM TP_HR_Staff WHERE AccountID = :AccountID AND StaffID = :staffID";
                 OracleParameter[] parameters = new OracleParameter[] { 
                     new OracleParameter(":AccountID", OracleDbType.Int32, sUserInfo.AccountID, ParameterDirection.Input),
                     new OracleParameter(":staffID", OracleDbType.Int32, staffRecordEntity.StaffID, ParameterDirection.Input)

@@ -33,7 +33,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 tran.Connect();
                 string CommandInfo = string.Empty;
                 #region 7 检查该调动申请人信息记录是否存在
-                string strStaffInfoCommand = "SELECT Count(*) FROM TP_HR_Staff WHERE AccountID = :AccountID AND StaffID = :staffID";
+                string strStaffInfoCommand = "SELECT StaffID FROM TP_HR_Staff WHERE AccountID = :AccountID AND StaffID = :staffID";
                 OracleParameter[] getParStaffInfo = {
                                                       new OracleParameter(":AccountID", OracleDbType.Int32, sUserInfo.AccountID, ParameterDirection.Input),
                                                       new OracleParameter(":staffID", OracleDbType.Int32, staffRecordEntity.StaffID, ParameterDirection.Input)
@@ -214,10 +214,9 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     //如果设置为试用期，则保存试用期记录
                     if (staffRecordEntity.ExProbationEndDate.HasValue)
                     {
-                        string strInsert = @"INSERT INTO TP_HR_StaffProbation(StaffID,JobsID,BeginDate,AccountID,CreateUserID,UpdateUserID) VALUES (:StaffID,:JobsID,sysdate,:AccountID,:CreateUserID,:UpdateUserID)";
+                        string strInsert = @"INSERT INTO TP_HR_StaffProbation(StaffID,JobsID,BeginDate,AccountID,CreateUserID,UpdateUserID) VALUES (:StaffID,(SELECT Jobs FROM TP_HR_Staff WHERE StaffID = :StaffID),sysdate,:AccountID,:CreateUserID,:UpdateUserID)";
                         OracleParameter[] parsUpdate ={
                                                         new OracleParameter(":StaffID",OracleDbType.Int32,staffRecordEntity.StaffID,ParameterDirection.Input),
-                                                        new OracleParameter(":JobsID",OracleDbType.Int32,staffRecordEntity.TargetJobs,ParameterDirection.Input),
                                                         new OracleParameter(":AccountID",OracleDbType.Int32,sUserInfo.AccountID,ParameterDirection.Input),
                                                         new OracleParameter(":CreateUserID",OracleDbType.Int32,sUserInfo.UserID,ParameterDirection.Input),
                                                         new OracleParameter(":UpdateUserID",OracleDbType.Int32,sUserInfo.UserID,ParameterDirection.Input)
@@ -344,10 +343,9 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     //如果设置为试用期，则保存试用期记录
                     if (pStaffRecord.ExProbationEndDate.HasValue)
                     {
-                        string strInsert = @"INSERT INTO TP_HR_StaffProbation(StaffID,JobsID,BeginDate,AccountID,CreateUserID,UpdateUserID) VALUES (:StaffID,:JobsID,sysdate,:AccountID,:CreateUserID,:UpdateUserID)";
+                        string strInsert = @"INSERT INTO TP_HR_StaffProbation(StaffID,JobsID,BeginDate,AccountID,CreateUserID,UpdateUserID) VALUES (:StaffID,(SELECT Jobs FROM TP_HR_Staff WHERE StaffID = :StaffID),sysdate,:AccountID,:CreateUserID,:UpdateUserID)";
                         OracleParameter[] parsUpdate ={
                                                         new OracleParameter(":StaffID",OracleDbType.Int32,pUserId,ParameterDirection.Input),
-                                                        new OracleParameter(":JobsID",OracleDbType.Int32,pStaffRecord.TargetJobs,ParameterDirection.Input),
                                                         new OracleParameter(":AccountID",OracleDbType.Int32,sUserInfo.AccountID,ParameterDirection.Input),
                                                         new OracleParameter(":CreateUserID",OracleDbType.Int32,sUserInfo.UserID,ParameterDirection.Input),
                                                         new OracleParameter(":UpdateUserID",OracleDbType.Int32,sUserInfo.UserID,ParameterDirection.Input)
