@@ -102,8 +102,8 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic.Tests
         {
             SUserInfo user = NewUser();
             DataRow staff = AddWorkingStaff(user, "R004");
-            int pending = HRModuleDAL.SaveTargetJobInfo(NewRecord(staff, 2), user, WCFConstant.FormMode.Insert).HRStaffRecordID;
-            int approved = HRModuleDAL.SaveTargetPostInfo(NewRecord(AddWorkingStaff(user, "R005"), 4, 3), user, WCFConstant.FormMode.New).HRStaffRecordID;
+            int pending = HRModuleDAL.SaveTargetJobInfo(NewRecord(staff, 2), user, WCFConstant.FormMode.Add).HRStaffRecordID;
+            int approved = HRModuleDAL.SaveTargetPostInfo(NewRecord(AddWorkingStaff(user, "R005"), 4, 3), user, WCFConstant.FormMode.Add).HRStaffRecordID;
 
             int[] IDs(DataSet ds) => ds.Tables[0].Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["StaffRecordID"])).ToArray();
             Assert.Equal(new[] { pending, approved }, IDs(HRModuleLogic.SearchHrStaffAndRecord(new SearchStaffEntity(), user)));
@@ -157,7 +157,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic.Tests
             Assert.Equal(2m, Staff(staffID)["StaffStatus"]);
 
             request.Properties["staffIDs"] = staffID.ToString();
-            Assert.Equal(ServiceResultStatus.成功, HRModuleDAL.StaffTurnover(request, user).Status);
+            Assert.Equal(ServiceResultStatus.Succees, HRModuleDAL.StaffTurnover(request, user).Status);
             Assert.Equal(3m, Staff(staffID)["StaffStatus"]);
             DataRow record = HRModuleLogic.SearchHrStaffAndRecord(new SearchStaffEntity { StaffID = staffID }, user).Tables[0].Rows[0];
             Assert.Equal("一键离职", record["Remarks"]);
@@ -206,14 +206,14 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic.Tests
             StaffRecordEntity record = NewRecord(staff, 2);
             record.TargetJobs = NewID();
 
-            Assert.Equal(-3, HRModuleDAL.SaveTargetJobInfo(record, NewUser(), WCFConstant.FormMode.Insert).OperateStatus);
-            record.StaffRecordID = HRModuleDAL.SaveTargetJobInfo(record, user, WCFConstant.FormMode.Insert).HRStaffRecordID;
-            Assert.Equal(-1, HRModuleDAL.SaveTargetJobInfo(record, user, WCFConstant.FormMode.Insert).OperateStatus);
+            Assert.Equal(-3, HRModuleDAL.SaveTargetJobInfo(record, NewUser(), WCFConstant.FormMode.Add).OperateStatus);
+            record.StaffRecordID = HRModuleDAL.SaveTargetJobInfo(record, user, WCFConstant.FormMode.Add).HRStaffRecordID;
+            Assert.Equal(-1, HRModuleDAL.SaveTargetJobInfo(record, user, WCFConstant.FormMode.Add).OperateStatus);
             record.OPTimeStamp = DateTime.Now;
-            Assert.Equal(-2, HRModuleDAL.SaveTargetJobInfo(record, user, WCFConstant.FormMode.Update).OperateStatus);
+            Assert.Equal(-2, HRModuleDAL.SaveTargetJobInfo(record, user, WCFConstant.FormMode.Edit).OperateStatus);
             record.OPTimeStamp = (DateTime)Record(record.StaffRecordID)["OPTimeStamp"];
             record.Reason = "转岗";
-            Assert.Equal(1, HRModuleDAL.SaveTargetJobInfo(record, user, WCFConstant.FormMode.Update).OperateStatus);
+            Assert.Equal(1, HRModuleDAL.SaveTargetJobInfo(record, user, WCFConstant.FormMode.Edit).OperateStatus);
             record.OPTimeStamp = (DateTime)Record(record.StaffRecordID)["OPTimeStamp"];
 
             HRResultEntity result = HRModuleDAL.SaveHRStaffJobsApprovalInfo(staffID, (DateTime)staff["OPTimeStamp"], record, false, "不同意", user);
@@ -225,7 +225,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic.Tests
             Assert.Equal(0m, approval["Result"]);
             Assert.Equal("不同意", approval["Suggestion"]);
 
-            record.StaffRecordID = HRModuleDAL.SaveTargetJobInfo(record, user, WCFConstant.FormMode.Insert).HRStaffRecordID;
+            record.StaffRecordID = HRModuleDAL.SaveTargetJobInfo(record, user, WCFConstant.FormMode.Add).HRStaffRecordID;
             record.OPTimeStamp = (DateTime)Record(record.StaffRecordID)["OPTimeStamp"];
             result = HRModuleDAL.SaveHRStaffJobsApprovalInfo(staffID, (DateTime)staff["OPTimeStamp"], record, true, "同意", user);
 
@@ -246,10 +246,10 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic.Tests
             record.TargetPost = -1000;
             record.ExProbationEndDate = DateTime.Today.AddDays(30);
 
-            Assert.Equal(-3, HRModuleDAL.SaveTargetOrganizationInfo(record, NewUser(), WCFConstant.FormMode.AddMode).OperateStatus);
-            record.StaffRecordID = HRModuleDAL.SaveTargetOrganizationInfo(record, user, WCFConstant.FormMode.AddMode).HRStaffRecordID;
+            Assert.Equal(-3, HRModuleDAL.SaveTargetOrganizationInfo(record, NewUser(), WCFConstant.FormMode.Add).OperateStatus);
+            record.StaffRecordID = HRModuleDAL.SaveTargetOrganizationInfo(record, user, WCFConstant.FormMode.Add).HRStaffRecordID;
             record.OPTimeStamp = DateTime.Now;
-            Assert.Equal(-2, HRModuleDAL.SaveTargetOrganizationInfo(record, user, WCFConstant.FormMode.EditMode).OperateStatus);
+            Assert.Equal(-2, HRModuleDAL.SaveTargetOrganizationInfo(record, user, WCFConstant.FormMode.Edit).OperateStatus);
             record.OPTimeStamp = (DateTime)Record(record.StaffRecordID)["OPTimeStamp"];
             Assert.Equal(-3, HRModuleDAL.SaveHRStaffOrganizationApprovalInfo(staffID, DateTime.Now, record, true, "", user).OperateStatus);
 
@@ -269,7 +269,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic.Tests
             record.TargetJobs = -1000;
             record.TargetPost = -1000;
             record.ExProbationEndDate = DateTime.Today.AddDays(30);
-            HRModuleDAL.SaveTargetOrganizationInfo(record, user, WCFConstant.FormMode.AddMode);
+            HRModuleDAL.SaveTargetOrganizationInfo(record, user, WCFConstant.FormMode.Add);
             Assert.Equal(approvedStaff["Jobs"], Query("select JobsID from TP_HR_StaffProbation where StaffID = " + record.StaffID).Rows[0][0]);
         }
 
@@ -282,8 +282,8 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic.Tests
             StaffRecordEntity record = NewRecord(staff, 4);
             record.TargetPost = NewID();
 
-            record.StaffRecordID = HRModuleDAL.SaveTargetPostInfo(record, user, WCFConstant.FormMode.New).HRStaffRecordID;
-            Assert.Equal(-2, HRModuleDAL.SaveTargetPostInfo(record, user, WCFConstant.FormMode.Update).OperateStatus);
+            record.StaffRecordID = HRModuleDAL.SaveTargetPostInfo(record, user, WCFConstant.FormMode.Add).HRStaffRecordID;
+            Assert.Equal(-2, HRModuleDAL.SaveTargetPostInfo(record, user, WCFConstant.FormMode.Edit).OperateStatus);
             record.OPTimeStamp = (DateTime)Record(record.StaffRecordID)["OPTimeStamp"];
             Assert.Equal(staff["Post"], Staff(staffID)["Post"]);
 

@@ -3,7 +3,6 @@ namespace Brisalin.LANLEVO.PRD.Basics.DataAccess
 {
     public enum DataBaseType
     {
-        Oracle,
-        OracleDB = Oracle
+        Oracle
     }
 }

@@ -37,7 +37,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     hrResultEntity.OperateStatus = -3;
                     return hrResultEntity;
                 }
-                if (editStatus == WCFConstant.FormMode.Insert)
+                if (editStatus == WCFConstant.FormMode.Add)
                 {
                     query = "SELECT Count(*) FROM TP_HR_StaffRecord " +
                             " WHERE AccountID = :AccountID and ApprovalStatus in(0,1) AND StaffID = :staffID And ValueFlag = 1";
@@ -82,7 +82,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     hrResultEntity.OperateStatus = dt.ExecuteNonQuery(query, parameters);
                     hrResultEntity.HRStaffRecordID = Convert.ToInt32(newId);
                 }
-                else if (editStatus == WCFConstant.FormMode.Update)
+                else if (editStatus == WCFConstant.FormMode.Edit)
                 {
                     query = "SELECT Count(*) FROM TP_HR_STAFFRECORD WHERE StaffRecordID = :staffRecordID And OPTimeStamp = :OPTimeStamp";
                     parameters = new OracleParameter[]{

@@ -51,7 +51,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 #endregion
 
                 #region 8 保存调动申请人信息
-                if (editStatus == WCFConstant.FormMode.AddMode)
+                if (editStatus == WCFConstant.FormMode.Add)
                 {          
                     //检查 该申请人是否存在未审核记录
                     strStaffInfoCommand = @"SELECT Count(*) FROM TP_HR_StaffRecord  WHERE AccountID = :AccountID and ApprovalStatus in(0,1) AND StaffID = :staffID And ValueFlag = 1";
@@ -116,7 +116,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 #endregion
 
                 #region 8 更新调动申请人信息
-                if (editStatus == WCFConstant.FormMode.EditMode)
+                if (editStatus == WCFConstant.FormMode.Edit)
                 {
                         #region 10 修改数据库信息
                         //检查该记录信息是否存在，若存在判断OPTimeStamp是否相符合

@@ -34,7 +34,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     hrResultEntity.OperateStatus = -3;//以后不会执行到这里，SUserInfo对象是新取的
                     return hrResultEntity;
                 }
-                if (editStatus == WCFConstant.FormMode.New)//新增
+                if (editStatus == WCFConstant.FormMode.Add)//新增
                 {
                     strSql = @"SELECT Count(*) FROM TP_HR_StaffRecord  WHERE AccountID = :AccountID and ApprovalStatus in(0,1) AND StaffID = :staffID And ValueFlag = 1";
                     workOvertimeIpara = new OracleParameter[] {new OracleParameter(":AccountID", OracleDbType.Int32, sUserInfo.AccountID ,ParameterDirection.Input),
@@ -74,7 +74,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     hrResultEntity.OperateStatus = tran.ExecuteNonQuery(strSql, workOvertimeIpara);
                     hrResultEntity.HRStaffRecordID = Convert.ToInt32(newStaffRecordID);
                 }
-                else if (editStatus == WCFConstant.FormMode.Update)//编辑
+                else if (editStatus == WCFConstant.FormMode.Edit)//编辑
                 {
                     strSql = @"SELECT Count(*) FROM TP_HR_STAFFRECORD WHERE StaffRecordID = :staffRecordID And OPTimeStamp = :OPTimeStamp";
                     workOvertimeIpara = new OracleParameter[] { new OracleParameter(":staffRecordID", OracleDbType.Int32, staffRecordEntity.StaffRecordID,ParameterDirection.Input),

@@ -271,7 +271,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 iDBTransaction.Disconnect();
                 if (count > 0 && count1 > 0)
                 {
-                    sre.Status = ServiceResultStatus.成功;
+                    sre.Status = ServiceResultStatus.Succees;
                 }
                 return sre;
             }
@@ -408,7 +408,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 }
                 if (count > 0 && count1 > 0)
                 {
-                    sre.Status = ServiceResultStatus.成功;
+                    sre.Status = ServiceResultStatus.Succees;
                 }
                 return sre;
             }

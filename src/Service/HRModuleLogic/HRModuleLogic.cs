@@ -22,7 +22,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
         /// <returns></returns>
         public static DataSet SearchHrStaff(SearchStaffEntity pSearchStaff, SUserInfo sUserInfo)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 string valueFlagStr = "";
@@ -88,7 +88,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
         /// <returns></returns>
         public static DataSet IsExistsStaffCode(string staffCode, SUserInfo sUserInfo)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 conn.Open();
@@ -118,7 +118,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
         /// <returns></returns>
         public static DataSet GetRowData(int staffid)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 conn.Open();
@@ -159,7 +159,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
         /// <returns></returns>
         public static DataSet GetImageByStaffId(SUserInfo sUserInfo, int staffId)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 conn.Open();
@@ -196,7 +196,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
         /// <returns></returns>
         public static DataSet SearchHrStaffInfo(int userId, SUserInfo sUserInfo)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 conn.Open();
@@ -246,7 +246,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
         /// <returns></returns>
         public static DataSet SearchStaffInfo(SearchStaffEntity searchStaffEntity, SUserInfo sUserInfo)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 conn.Open();
@@ -308,7 +308,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
         /// <returns></returns>
         public static DataSet GetStaffRecorsRowData(int staffrecordid)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 conn.Open();
@@ -337,7 +337,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
         public static DataSet SearcStaffAttendance(SearchAttendanceEntity searchAttendanceEntity, SUserInfo sUserInfo)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 conn.Open();
@@ -381,7 +381,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
         public static DataSet SearcStaffAttendanceForEdit(SearchAttendanceEntity searchAttendanceEntity, SUserInfo sUserInfo)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 conn.Open();
@@ -519,7 +519,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
         public static DataSet GetStaffAttendanceInfoForExcel(DataTable pStaff, SUserInfo sUserInfo)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 conn.Open();
@@ -721,7 +721,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
         public static DataSet SearcStaffAdminRAPInfo(SearchAdminRAPEntity searchAdminRAPEntity, SUserInfo sUserInfo)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 string sIDList = string.Empty;
@@ -767,7 +767,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
         public static DataSet SearcStaffDailyMealInfo(SearchDailyMealEntity searchDailyMealEntity, SUserInfo sUserInfo)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 conn.Open();
@@ -812,7 +812,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
         public static DataSet SearcStaffDailyMealInfoForEdit(SearchDailyMealEntity searchDailyMealEntity, SUserInfo sUserInfo)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 conn.Open();
@@ -853,7 +853,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
         public static DataSet GetStaffDailyMealInfoForExcel(DataTable pStaff, FormMode pStatus, SUserInfo sUserInfo)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 conn.Open();
@@ -1064,7 +1064,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
         #region 工资结算
         public static DataSet GetSalaryData(GetSalaryEntity gsEntity, SUserInfo userInfo)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 OracleParameter[] parms =
@@ -1107,7 +1107,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
         #region 普通工资条查询
         public static DataSet GetSettlementMain(GetSalaryEntity gsEntity, SUserInfo userInfo)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 OracleParameter[] parms =
@@ -1134,7 +1134,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
         public static DataSet GetSettlementDetail(int MainId)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 conn.Open();
@@ -1203,7 +1203,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
         public static DataSet GetStaffSalaryDetail(int StaffSalaryID, int StaffID)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 OracleParameter[] parms =
@@ -1238,7 +1238,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
         public static DataSet SearchHrStaffAndRecord(SearchStaffEntity staffEntity, SUserInfo sUserInfo)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 string sIDList = string.Empty;
@@ -1288,7 +1288,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
         public static DataSet SearchHrStaffApprove(SearchStaffEntity staffEntity, SUserInfo sUserInfo)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 string sIDList = string.Empty;
@@ -1340,7 +1340,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
         public static DataSet SearchManagersOrMembers(SearchStaffEntity searchStaffEntity, SUserInfo sUserInfo)
         {
-            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.OracleDB, DataManager.ConnectionString);
+            IDBConnection conn = ClsDbFactory.CreateDBConnection(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 conn.Open();

@@ -7,7 +7,6 @@ namespace Brisalin.LANLEVO.PRD.Basics.BaseResources.Constant
     public enum ServiceResultStatus
     {
         Succees = 1,
-        成功 = Succees,
         参数信息不完整 = 2,
         RecordExists = 3
     }
