@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using Oracle.DataAccess.Client;
 
+using Brisalin.LANLEVO.PRD.Basics.BaseResources.Constant;
 using Brisalin.LANLEVO.PRD.Basics.DataAccess;
 using Brisalin.LANLEVO.PRD.Service.DataModels;
 using Brisalin.LANLEVO.PRD.WCF.DataModels;
@@ -27,7 +28,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
             {
                 if (pAdminRAPEntity == null)
                 {
-                    EResult.OperateStatus = 0;
+                    EResult.OperateStatus = (int)OperateStatus.Fail;
 
                     return EResult;
                 }
@@ -103,7 +104,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     {
                         DataTrans.Rollback();
                         DataTrans.Disconnect();
-                        EResult.OperateStatus = -2;
+                        EResult.OperateStatus = (int)OperateStatus.OPTimeStampNotMatch;
 
                         return EResult;
                     }
@@ -189,7 +190,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
             {
                 if (pAdminRAPEntity == null)
                 {
-                    EResult.OperateStatus = 0;
+                    EResult.OperateStatus = (int)OperateStatus.Fail;
 
                     return EResult;
                 }
@@ -212,7 +213,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 {
                     DataTrans.Rollback();
                     DataTrans.Disconnect();
-                    EResult.OperateStatus = -2;
+                    EResult.OperateStatus = (int)OperateStatus.OPTimeStampNotMatch;
 
                     return EResult;
                 }
@@ -303,12 +304,12 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     new IDataParameter[]{
                                           new OracleParameter(":pRAPID",  OracleDbType.Int32, pRAPID, ParameterDirection.Input)
                                       };
-                String SettlementFlag = DataTrans.GetSqlResultToStr(vSqlStr, parameterFlag);
+                String settlementFlag = DataTrans.GetSqlResultToStr(vSqlStr, parameterFlag);
 
 
-                if (!string.IsNullOrEmpty(SettlementFlag))
+                if (!string.IsNullOrEmpty(settlementFlag))
                 {
-                    if ("1".Equals(SettlementFlag))
+                    if (((int)SettlementFlag.Settled).ToString().Equals(settlementFlag))
                     {
                         DataTrans.Rollback();
                         DataTrans.Disconnect();
@@ -385,7 +386,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
             {
                 if (pStaff == null || pStaff.Rows.Count <= 0)
                 {
-                    EResult.OperateStatus = 0;
+                    EResult.OperateStatus = (int)OperateStatus.Fail;
 
                     return EResult;
                 }

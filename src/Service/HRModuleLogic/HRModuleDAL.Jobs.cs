@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using Brisalin.LANLEVO.PRD.Basics.BaseResources.Constant;
 using Brisalin.LANLEVO.PRD.Basics.DataAccess;
 using Oracle.DataAccess.Client;
 using Brisalin.LANLEVO.PRD.WCF.DataModels;
@@ -93,7 +94,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     {
                         dt.Commit();
                         dt.Disconnect();
-                        hrResultEntity.OperateStatus = -2;
+                        hrResultEntity.OperateStatus = (int)OperateStatus.OPTimeStampNotMatch;
                         return hrResultEntity;
                     }
                     query = "UPDATE TP_HR_StaffRecord SET RecordDate = :recordDate,TargetJobs = :targetJobs,TargetStaffStatus = :targetStaffStatus,ExProbationEndDate = :exProbationEndDate,Applicant = :applicant,Reason = :reason,Suggestion = :suggestion,Remarks = :remarks,UpdateUserID = :UpdateUserID,UpdateTime = sysdate WHERE StaffRecordID = :staffRecordID";
@@ -216,7 +217,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 {
                     dt.Commit();
                     dt.Disconnect();
-                    hrResultEntity.OperateStatus = -2;
+                    hrResultEntity.OperateStatus = (int)OperateStatus.OPTimeStampNotMatch;
                     return hrResultEntity;
                 }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Brisalin.LANLEVO.PRD.Basics.BaseResources.Constant;
 using Brisalin.LANLEVO.PRD.Basics.DataAccess;
 using Brisalin.LANLEVO.PRD.WCF.DataModels;
 using Oracle.DataAccess.Client;
@@ -133,7 +134,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                             tran.Commit();
                             tran.Disconnect();
                             //记录【{0}】已被其他人修改,请刷新后，继续操作！
-                            hrResultEntity.OperateStatus = -2;
+                            hrResultEntity.OperateStatus = (int)OperateStatus.OPTimeStampNotMatch;
                             return hrResultEntity;
                         }
                         else
@@ -307,7 +308,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     tran.Commit();
                     tran.Disconnect();
                     //调动记录【{0}】不存在，请确认
-                    hrResultEntity.OperateStatus = -2;
+                    hrResultEntity.OperateStatus = (int)OperateStatus.OPTimeStampNotMatch;
                     return hrResultEntity;
                 }
                 #endregion

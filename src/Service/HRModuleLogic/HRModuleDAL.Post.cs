@@ -4,6 +4,7 @@ using Oracle.DataAccess.Client;
 using System;
 using System.Data;
 using System.Linq;
+using Brisalin.LANLEVO.PRD.Basics.BaseResources.Constant;
 using Brisalin.LANLEVO.PRD.Basics.DataAccess;
 using Brisalin.LANLEVO.PRD.Service.CommonModuleLogic;
 
@@ -84,7 +85,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     {
                         tran.Commit();
                         tran.Disconnect();
-                        hrResultEntity.OperateStatus = -2;
+                        hrResultEntity.OperateStatus = (int)OperateStatus.OPTimeStampNotMatch;
                         return hrResultEntity;
                     }
                     string updateInfoSql = @"UPDATE TP_HR_StaffRecord SET RecordDate = :recordDate,TargetPost = :targetPost,Applicant = :applicant,Reason = :reason,Suggestion = :suggestion,Remarks = :remarks,UpdateUserID = :UpdateUserID,UpdateTime = sysdate WHERE StaffRecordID = :staffRecordID";
@@ -162,7 +163,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 {
                     tran.Commit();
                     tran.Disconnect();
-                    hrResultEntity.OperateStatus = -2;
+                    hrResultEntity.OperateStatus = (int)OperateStatus.OPTimeStampNotMatch;
                     return hrResultEntity;
                 }
                 hrResultEntity.OperateStatus += UpdateHRApprovalInfo(dtHRStaff, dtStaffRecord, pState,pMemo, sUserInfo, tran);//更新记录审批信息

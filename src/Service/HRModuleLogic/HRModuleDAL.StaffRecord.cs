@@ -23,7 +23,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
             HRResultEntity backinfo = new HRResultEntity(); 
             if (staffrecord == null)
             {
-                backinfo.OperateStatus = 0;
+                backinfo.OperateStatus = (int)OperateStatus.Fail;
                 return backinfo;
             }
             if (staffrecord.ExProbationEndDate != null)
@@ -161,7 +161,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
             HRResultEntity backinfo = new HRResultEntity(); 
             if (staffrecord == null)
             {
-                backinfo.OperateStatus = 0;
+                backinfo.OperateStatus = (int)OperateStatus.Fail;
                 return backinfo;
             }
             if (staffrecord.ExProbationEndDate != null)
@@ -188,7 +188,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 {
                     db.Commit();
                     db.Disconnect();
-                    backinfo.OperateStatus = -2;
+                    backinfo.OperateStatus = (int)OperateStatus.OPTimeStampNotMatch;
                     return backinfo; //数据已被其他用户修改
                 }
                 sqlStr = " UPDATE  TP_HR_STAFFRECORD SET StaffID=:StaffID,StaffCode=:StaffCode,ExProbationEndDate=:ExProbationEndDate,OriginalStaffStatus=:OriginalStaffStatus,OriginalJobs=:OriginalJobs,OriginalOrganizationID=:OriginalOrganizationID,OriginalPost=:OriginalPost,TargetStaffStatus=:TargetStaffStatus,TargetJobs=:TargetJobs,TargetOrganizationID=:TargetOrganizationID,TargetPost=:TargetPost,Reason=:Reason,Suggestion=:Suggestion,UpdateUserID=:UpdateUserID,Applicant=:Applicant,Remarks=:Remarks  Where StaffRecordID=:StaffRecordID";

@@ -28,7 +28,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
             HRResultEntity hre = new HRResultEntity();
             if (pStaffRecord == null)
             {
-                hre.OperateStatus = 0;
+                hre.OperateStatus = (int)OperateStatus.Fail;
                 return hre;
             }
 
@@ -127,7 +127,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     {
                         iDBTransaction.Commit();
                         iDBTransaction.Disconnect();
-                        hre.OperateStatus = -2;
+                        hre.OperateStatus = (int)OperateStatus.OPTimeStampNotMatch;
                         return hre;
                     }
 
