@@ -21,20 +21,20 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
         {
             HRResultEntity hrResultEntity = new HRResultEntity();
 
-            IDBTransaction dt = ClsDbFactory.CreateDBTransaction(DataBaseType.Oracle, DataManager.ConnectionString);
+            IDBTransaction tran = ClsDbFactory.CreateDBTransaction(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
-                dt.Connect();
+                tran.Connect();
                 string query = "SELECT StaffID FROM TP_HR_Staff WHERE AccountID = :AccountID AND StaffID = :staffID";
                 OracleParameter[] parameters = new OracleParameter[] { 
                     new OracleParameter(":AccountID", OracleDbType.Int32, sUserInfo.AccountID, ParameterDirection.Input),
                     new OracleParameter(":staffID", OracleDbType.Int32, staffRecordEntity.StaffID, ParameterDirection.Input)
                 };
-                DataTable dtHR = dt.GetSqlResultToDt(query, parameters);
+                DataTable dtHR = tran.GetSqlResultToDt(query, parameters);
                 if (dtHR == null || dtHR.Rows.Count <= 0)
                 {
-                    dt.Commit();
-                    dt.Disconnect();
+                    tran.Commit();
+                    tran.Disconnect();
                     hrResultEntity.OperateStatus = -3;
                     return hrResultEntity;
                 }
@@ -46,16 +46,16 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     new OracleParameter(":AccountID", OracleDbType.Int32, sUserInfo.AccountID, ParameterDirection.Input),
                     new OracleParameter(":staffID", OracleDbType.Int32, staffRecordEntity.StaffID, ParameterDirection.Input)
                 };
-                    string sucessOrFailure = dt.GetSqlResultToStr(query, parameters);
-                    if (sucessOrFailure != "0")
+                    string recordCount = tran.GetSqlResultToStr(query, parameters);
+                    if (recordCount != "0")
                     {
-                        dt.Commit();
-                        dt.Disconnect();
+                        tran.Commit();
+                        tran.Disconnect();
                         hrResultEntity.OperateStatus = -1;
                         return hrResultEntity;
                     }
 
-                    string newId = dt.GetSqlResultToStr("Select SEQ_HR_STAFFRECORD_ID.nextval from dual", null);
+                    string newId = tran.GetSqlResultToStr("Select SEQ_HR_STAFFRECORD_ID.nextval from dual", null);
                     query = "INSERT INTO TP_HR_StaffRecord (StaffRecordID,StaffID,StaffCode,RecordDate,RecordType,ExProbationEndDate,ApprovalStatus,Approver,ApprovalDate,OriginalOrganizationID,OriginalStaffStatus,OriginalJobs,TargetOrganizationID,TargetStaffStatus,TargetJobs,Applicant,Reason,Suggestion,Remarks,AccountID,CreateTime,UpdateTime,UpdateUserID,CreateUserID) " +
                             "VALUES (:StaffRecordID,:staffID,:staffCode,:recordDate,:recordType,:exProbationEndDate,:approvalStatus,:Approver,FUN_CMN_GetAccountDate(:ACCOUNTID),:originalOrganizationID,:originalStaffStatus,:originalJobs,:targetOrganizationID,:targetStaffStatus,:targetJobs,:applicant,:reason,:suggestion,:remarks,:AccountID,sysdate,sysdate,:UpdateUserID,:CreateUserID)";
                     parameters = new OracleParameter[]{
@@ -80,7 +80,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     new OracleParameter(":AccountID",  OracleDbType.Int32,sUserInfo.AccountID,ParameterDirection.Input),
                     new OracleParameter(":UpdateUserID",  OracleDbType.Int32,sUserInfo.UserID,ParameterDirection.Input),
                     new OracleParameter(":CreateUserID",  OracleDbType.Int32,sUserInfo.UserID,ParameterDirection.Input)};
-                    hrResultEntity.OperateStatus = dt.ExecuteNonQuery(query, parameters);
+                    hrResultEntity.OperateStatus = tran.ExecuteNonQuery(query, parameters);
                     hrResultEntity.HRStaffRecordID = Convert.ToInt32(newId);
                 }
                 else if (editStatus == WCFConstant.FormMode.Edit)
@@ -89,11 +89,11 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     parameters = new OracleParameter[]{
                     new OracleParameter(":staffRecordID",  OracleDbType.Int32,staffRecordEntity.StaffRecordID,ParameterDirection.Input),
                     new OracleParameter(":OPTimeStamp",  OracleDbType.TimeStamp,staffRecordEntity.OPTimeStamp,ParameterDirection.Input)};
-                    string sucessOrFailure = dt.GetSqlResultToStr(query, parameters);
-                    if ("0".Equals(sucessOrFailure))
+                    string recordCount = tran.GetSqlResultToStr(query, parameters);
+                    if ("0".Equals(recordCount))
                     {
-                        dt.Commit();
-                        dt.Disconnect();
+                        tran.Commit();
+                        tran.Disconnect();
                         hrResultEntity.OperateStatus = (int)OperateStatus.OPTimeStampNotMatch;
                         return hrResultEntity;
                     }
@@ -109,7 +109,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     new OracleParameter(":remarks",  OracleDbType.Varchar2,staffRecordEntity.Remarks,ParameterDirection.Input),
                     new OracleParameter(":UpdateUserID",  OracleDbType.Int32,sUserInfo.UserID,ParameterDirection.Input),
                     new OracleParameter(":staffRecordID",  OracleDbType.Int32,staffRecordEntity.StaffRecordID,ParameterDirection.Input)};
-                    hrResultEntity.OperateStatus = dt.ExecuteNonQuery(query, parameters);
+                    hrResultEntity.OperateStatus = tran.ExecuteNonQuery(query, parameters);
                     hrResultEntity.HRStaffRecordID = staffRecordEntity.StaffRecordID;
                 }
 
@@ -127,7 +127,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                        parameter.Value = DBNull.Value;
                     }
                 }
-                dt.ExecuteNonQuery(query,parameters);
+                tran.ExecuteNonQuery(query,parameters);
 
 
                 if (staffRecordEntity.ApprovalStatus == 3)
@@ -141,7 +141,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                         new OracleParameter(":pUpdateUserID", OracleDbType.Int32, sUserInfo.UserID, ParameterDirection.Input),
                         new OracleParameter(":pStaffID", OracleDbType.Int32, staffRecordEntity.StaffID, ParameterDirection.Input)
                     };
-                    hrResultEntity.OperateStatus += dt.ExecuteNonQuery(sqlUpdateStaff, pramsUpdateStaff);
+                    hrResultEntity.OperateStatus += tran.ExecuteNonQuery(sqlUpdateStaff, pramsUpdateStaff);
 
                     if (staffRecordEntity.ExProbationEndDate != null)
                     {
@@ -154,11 +154,11 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                             new OracleParameter(":CreateUserID", OracleDbType.Int32,sUserInfo.UserID, ParameterDirection.Input),
                            new OracleParameter(":UpdateUserID", OracleDbType.Int32,sUserInfo.UserID, ParameterDirection.Input)
                         };
-                        hrResultEntity.OperateStatus += dt.ExecuteNonQuery(sql, param1);
+                        hrResultEntity.OperateStatus += tran.ExecuteNonQuery(sql, param1);
                     }
                  }
-                dt.Commit();
-                dt.Disconnect();
+                tran.Commit();
+                tran.Disconnect();
                 return hrResultEntity;
             }
             catch (Exception ex)
@@ -167,10 +167,10 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
             }
             finally
             {
-                if (dt.ConnState == ConnectionState.Open)
+                if (tran.ConnState == ConnectionState.Open)
                 {
-                    dt.Rollback();
-                    dt.Disconnect();
+                    tran.Rollback();
+                    tran.Disconnect();
                 }
             }
         }
@@ -189,21 +189,21 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
         {
             HRResultEntity hrResultEntity = new HRResultEntity();
 
-             IDBTransaction dt = ClsDbFactory.CreateDBTransaction(DataBaseType.Oracle, DataManager.ConnectionString);
+             IDBTransaction tran = ClsDbFactory.CreateDBTransaction(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
-                dt.Connect();
+                tran.Connect();
 
                 //判断该基本信息取出是否时间戳一致
                 string query = "SELECT * FROM TP_HR_Staff WHERE Staffid =:Staffid And OPTimeStamp= :opTimeStamp";
                 OracleParameter[] parameters = new OracleParameter[] { 
                     new OracleParameter(":Staffid", OracleDbType.Int32, pUserId,ParameterDirection.Input), 
                     new OracleParameter(":opTimeStamp", OracleDbType.TimeStamp, pOPTimeStamp,ParameterDirection.Input) };
-                DataTable dtUser = dt.GetSqlResultToDt(query, parameters);
+                DataTable dtUser = tran.GetSqlResultToDt(query, parameters);
                 if (dtUser == null || dtUser.Rows.Count <= 0)
                 {
-                    dt.Commit();
-                    dt.Disconnect();
+                    tran.Commit();
+                    tran.Disconnect();
                     hrResultEntity.OperateStatus = -3;
                     return hrResultEntity;
                 }
@@ -212,17 +212,17 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 parameters = new OracleParameter[] { 
                     new OracleParameter(":staffRecordID", OracleDbType.Int32, pStaffRecord.StaffRecordID,ParameterDirection.Input), 
                     new OracleParameter(":oPTimeStamp", OracleDbType.TimeStamp, pStaffRecord.OPTimeStamp,ParameterDirection.Input) };
-                DataTable dtApproval = dt.GetSqlResultToDt(query, parameters);
+                DataTable dtApproval = tran.GetSqlResultToDt(query, parameters);
                 if (dtApproval == null || dtApproval.Rows.Count <= 0)
                 {
-                    dt.Commit();
-                    dt.Disconnect();
+                    tran.Commit();
+                    tran.Disconnect();
                     hrResultEntity.OperateStatus = (int)OperateStatus.OPTimeStampNotMatch;
                     return hrResultEntity;
                 }
 
                 #region --1、更新TP_HR_STAFFRECORD表--
-                hrResultEntity.OperateStatus += UpdateHRApprovalInfo(dtUser, dtApproval, pState, pMemo, sUserInfo, dt);
+                hrResultEntity.OperateStatus += UpdateHRApprovalInfo(dtUser, dtApproval, pState, pMemo, sUserInfo, tran);
                 #endregion
 
                 #region --更改员工表中 转正日期 职务 状态--
@@ -237,7 +237,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                         new OracleParameter(":pUpdateUserID", OracleDbType.Int32, sUserInfo.UserID, ParameterDirection.Input),
                         new OracleParameter(":pStaffID", OracleDbType.Int32, pUserId, ParameterDirection.Input)
                     };
-                    hrResultEntity.OperateStatus += dt.ExecuteNonQuery(sqlUpdateStaff, pramsUpdateStaff);
+                    hrResultEntity.OperateStatus += tran.ExecuteNonQuery(sqlUpdateStaff, pramsUpdateStaff);
 
                     if (pStaffRecord.ExProbationEndDate != null)
                     {
@@ -250,30 +250,30 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                             new OracleParameter(":CreateUserID",OracleDbType.Int32,sUserInfo.UserID,ParameterDirection.Input),
                             new OracleParameter(":UpdateUserID",OracleDbType.Int32,sUserInfo.UserID,ParameterDirection.Input)//修改人=审核人ID
                         };
-                        hrResultEntity.OperateStatus += dt.ExecuteNonQuery(sql, param1);
+                        hrResultEntity.OperateStatus += tran.ExecuteNonQuery(sql, param1);
                     }
                 }
                 #endregion
 
-                dt.Commit();
-                dt.Disconnect();
+                tran.Commit();
+                tran.Disconnect();
                 return hrResultEntity;
             }
             catch (Exception ex)
             {
-                if (dt.ConnState == ConnectionState.Open)
+                if (tran.ConnState == ConnectionState.Open)
                 {
-                    dt.Rollback();
-                    dt.Disconnect();
+                    tran.Rollback();
+                    tran.Disconnect();
                 }
                 throw ex;
             }
             finally
             {
-                if (dt.ConnState == ConnectionState.Open)
+                if (tran.ConnState == ConnectionState.Open)
                 {
-                    dt.Rollback();
-                    dt.Disconnect();
+                    tran.Rollback();
+                    tran.Disconnect();
                 }
             }
         }

@@ -61,8 +61,8 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                                               new OracleParameter(":staffID",OracleDbType.Int32,staffRecordEntity.StaffID,ParameterDirection.Input)  
                                                            };
                    
-                    string dtResult = tran.GetSqlResultToStr(strStaffInfoCommand, getParStaffInfo);
-                    if (dtResult !="0")
+                    string recordCount = tran.GetSqlResultToStr(strStaffInfoCommand, getParStaffInfo);
+                    if (recordCount !="0")
                     {
                         tran.Commit();
                         tran.Disconnect();
@@ -72,12 +72,12 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     }
                     else
                     {
-                        int StaffRecordID = Convert.ToInt32(tran.GetSqlResultToStr("Select SEQ_HR_STAFFRECORD_ID.nextval from dual", null));
+                        int staffRecordID = Convert.ToInt32(tran.GetSqlResultToStr("Select SEQ_HR_STAFFRECORD_ID.nextval from dual", null));
 
                         string Processcommand = @"INSERT INTO TP_HR_StaffRecord (StaffRecordID,StaffID,StaffCode,RecordDate,RecordType,ExProbationEndDate,ApprovalStatus,Approver,ApprovalDate,OriginalOrganizationID,OriginalStaffStatus,OriginalJobs,OriginalPost,TargetOrganizationID,TargetStaffStatus,TargetJobs,TargetPost,Applicant,Reason,Suggestion,Remarks,AccountID,CreateTime,UpdateTime,UpdateUserID,CreateUserID) VALUES (:StaffRecordID,:staffID,:staffCode,:recordDate,:recordType,:exProbationEndDate,:approvalStatus,:Approver,FUN_CMN_GetAccountDate(:ACCOUNTID),:originalOrganizationID,:originalStaffStatus,:originalJobs,:originalPost,:targetOrganizationID,:targetStaffStatus,:targetJobs,:targetPost,:applicant,:reason,:suggestion,:remarks,:AccountID,sysdate,sysdate,:UpdateUserID,:CreateUserID)";
                         #region 9 保存数据
                         OracleParameter[] getPar ={
-                                            new OracleParameter(":StaffRecordID",OracleDbType.Int32,Convert.ToInt32(StaffRecordID),ParameterDirection.Input),       
+                                            new OracleParameter(":StaffRecordID",OracleDbType.Int32,staffRecordID,ParameterDirection.Input),       
                                             new OracleParameter(":staffID",OracleDbType.Int32,staffRecordEntity.StaffID,ParameterDirection.Input),
                                             new OracleParameter(":staffCode",OracleDbType.Varchar2,staffRecordEntity.StaffCode,ParameterDirection.Input),
                                             new OracleParameter(":recordDate",OracleDbType.Date,staffRecordEntity.RecordDate,ParameterDirection.Input),
@@ -104,14 +104,14 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                         #endregion
 
                         #region 10 处理参数的特殊值
-                        foreach (OracleParameter orCmd in getPar)
+                        foreach (OracleParameter parameter in getPar)
                         {
-                            if (string.Concat(orCmd.Value).Equals(""))
-                                orCmd.Value = DBNull.Value;
+                            if (string.Concat(parameter.Value).Equals(""))
+                                parameter.Value = DBNull.Value;
                         }
                         #endregion
                         hrResultEntity.OperateStatus = tran.ExecuteNonQuery(Processcommand, getPar);
-                        hrResultEntity.HRStaffRecordID = Convert.ToInt32(StaffRecordID);
+                        hrResultEntity.HRStaffRecordID = staffRecordID;
                     }
                 }
                 #endregion
@@ -127,9 +127,9 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                                            new OracleParameter(":staffRecordID", OracleDbType.Int32, staffRecordEntity.StaffRecordID, ParameterDirection.Input),
                                            new OracleParameter(":OPTimeStamp",OracleDbType.TimeStamp,staffRecordEntity.OPTimeStamp,ParameterDirection.Input),
                                         };
-                        string strLeaveRegisteTransDt = tran.GetSqlResultToStr(CommandInfo, getPar);
+                        string recordCount = tran.GetSqlResultToStr(CommandInfo, getPar);
                         //不存在，则报错
-                        if ("0".Equals(strLeaveRegisteTransDt))
+                        if ("0".Equals(recordCount))
                         {
                             tran.Commit();
                             tran.Disconnect();
@@ -159,10 +159,10 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                                         };
                             #endregion
                             #region 11 处理参数的特殊值
-                            foreach (OracleParameter orCmd in getPar)
+                            foreach (OracleParameter parameter in getPar)
                             {
-                                if (string.Concat(orCmd.Value).Equals(""))
-                                    orCmd.Value = DBNull.Value;
+                                if (string.Concat(parameter.Value).Equals(""))
+                                    parameter.Value = DBNull.Value;
                             }
                             #endregion
                             hrResultEntity.OperateStatus = tran.ExecuteNonQuery(Processcommand, getPar);
@@ -177,10 +177,10 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                                             new OracleParameter(":pExProbationEndDate",OracleDbType.Date, staffRecordEntity.ExProbationEndDate,ParameterDirection.Input),
                                             new OracleParameter(":pStaffID",OracleDbType.Int32,staffRecordEntity.StaffID,ParameterDirection.Input)
                                         };
-                foreach (OracleParameter orCmd in pars)
+                foreach (OracleParameter parameter in pars)
                 {
-                    if (String.IsNullOrEmpty(string.Concat(orCmd.Value)))
-                        orCmd.Value = DBNull.Value;
+                    if (String.IsNullOrEmpty(string.Concat(parameter.Value)))
+                        parameter.Value = DBNull.Value;
                 }
                 tran.ExecuteNonQuery(CommandInfo, pars);
                 #endregion

@@ -18,16 +18,16 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
         //保存人事记录
         public static HRResultEntity SaveTargetPostInfo(StaffRecordEntity staffRecordEntity, SUserInfo sUserInfo, WCFConstant.FormMode editStatus)
         {
-            HRResultEntity hrResultEntity = new HRResultEntity() { };
+            HRResultEntity hrResultEntity = new HRResultEntity();
             IDBTransaction tran = ClsDbFactory.CreateDBTransaction(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 tran.Connect();
                 string strSql = @"SELECT Count(*) FROM TP_HR_Staff WHERE AccountID = :AccountID AND StaffID = :staffID AND OPTimeStamp =  :oPTimeStamp ";
-                OracleParameter[] workOvertimeIpara ={ new OracleParameter(":AccountID", OracleDbType.Int32, sUserInfo.AccountID ,ParameterDirection.Input),
+                OracleParameter[] parameters ={ new OracleParameter(":AccountID", OracleDbType.Int32, sUserInfo.AccountID ,ParameterDirection.Input),
                                                        new OracleParameter(":staffID", OracleDbType.Int32, staffRecordEntity.StaffID ,ParameterDirection.Input),  
                                                        new OracleParameter(":oPTimeStamp", OracleDbType.TimeStamp, staffRecordEntity.OPTimeStamp ,ParameterDirection.Input),};
-                DataTable dt = tran.GetSqlResultToDt(strSql, workOvertimeIpara);
+                DataTable dt = tran.GetSqlResultToDt(strSql, parameters);
                 if (dt == null || !(dt.Rows.Count > 0))
                 {
                     tran.Commit();
@@ -38,9 +38,9 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 if (editStatus == WCFConstant.FormMode.Add)//新增
                 {
                     strSql = @"SELECT Count(*) FROM TP_HR_StaffRecord  WHERE AccountID = :AccountID and ApprovalStatus in(0,1) AND StaffID = :staffID And ValueFlag = 1";
-                    workOvertimeIpara = new OracleParameter[] {new OracleParameter(":AccountID", OracleDbType.Int32, sUserInfo.AccountID ,ParameterDirection.Input),
+                    parameters = new OracleParameter[] {new OracleParameter(":AccountID", OracleDbType.Int32, sUserInfo.AccountID ,ParameterDirection.Input),
                                                        new OracleParameter(":staffID", OracleDbType.Int32, staffRecordEntity.StaffID ,ParameterDirection.Input)};
-                    string recordCount = tran.GetSqlResultToStr(strSql, workOvertimeIpara);
+                    string recordCount = tran.GetSqlResultToStr(strSql, parameters);
                     if (recordCount != "0")
                     {
                         tran.Commit();
@@ -50,7 +50,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     }
                     string newStaffRecordID = tran.GetSqlResultToStr("Select SEQ_HR_STAFFRECORD_ID.nextval from dual");
                     strSql = @"INSERT INTO TP_HR_StaffRecord (StaffRecordID,StaffID,StaffCode,RecordDate,RecordType,ExProbationEndDate,ApprovalStatus,Approver,ApprovalDate,OriginalOrganizationID,OriginalStaffStatus,OriginalPost,TargetOrganizationID,TargetStaffStatus,TargetPost,Applicant,Reason,Suggestion,Remarks,AccountID,CreateTime,UpdateTime,UpdateUserID,CreateUserID) VALUES (:StaffRecordID,:staffID,:staffCode,:recordDate,:recordType,:exProbationEndDate,:approvalStatus,:Approver,FUN_CMN_GetAccountDate(:ACCOUNTID),:originalOrganizationID,:originalStaffStatus,:originalPost,:targetOrganizationID,:targetStaffStatus,:targetPost,:applicant,:reason,:suggestion,:remarks,:AccountID,sysdate,sysdate,:UpdateUserID,:CreateUserID)";
-                    workOvertimeIpara = new OracleParameter[] {new OracleParameter(":StaffRecordID", OracleDbType.Int32, Convert.ToInt32(newStaffRecordID) ,ParameterDirection.Input),
+                    parameters = new OracleParameter[] {new OracleParameter(":StaffRecordID", OracleDbType.Int32, Convert.ToInt32(newStaffRecordID) ,ParameterDirection.Input),
                                                                new OracleParameter(":staffID", OracleDbType.Int32, staffRecordEntity.StaffID ,ParameterDirection.Input),
                                                                new OracleParameter(":staffCode", OracleDbType.Varchar2, staffRecordEntity.StaffCode ,ParameterDirection.Input), 
                                                                new OracleParameter(":recordDate", OracleDbType.Date, staffRecordEntity.RecordDate ,ParameterDirection.Input),
@@ -72,15 +72,15 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                                                                new OracleParameter(":UpdateUserID", OracleDbType.Int32, sUserInfo.UserID ,ParameterDirection.Input), 
                                                                new OracleParameter(":CreateUserID", OracleDbType.Int32, sUserInfo.UserID ,ParameterDirection.Input)};
 
-                    hrResultEntity.OperateStatus = tran.ExecuteNonQuery(strSql, workOvertimeIpara);
+                    hrResultEntity.OperateStatus = tran.ExecuteNonQuery(strSql, parameters);
                     hrResultEntity.HRStaffRecordID = Convert.ToInt32(newStaffRecordID);
                 }
                 else if (editStatus == WCFConstant.FormMode.Edit)//编辑
                 {
                     strSql = @"SELECT Count(*) FROM TP_HR_STAFFRECORD WHERE StaffRecordID = :staffRecordID And OPTimeStamp = :OPTimeStamp";
-                    workOvertimeIpara = new OracleParameter[] { new OracleParameter(":staffRecordID", OracleDbType.Int32, staffRecordEntity.StaffRecordID,ParameterDirection.Input),
+                    parameters = new OracleParameter[] { new OracleParameter(":staffRecordID", OracleDbType.Int32, staffRecordEntity.StaffRecordID,ParameterDirection.Input),
                                                                new OracleParameter(":OPTimeStamp", OracleDbType.TimeStamp, staffRecordEntity.OPTimeStamp,ParameterDirection.Input)};
-                    string recordCount = tran.GetSqlResultToStr(strSql, workOvertimeIpara);
+                    string recordCount = tran.GetSqlResultToStr(strSql, parameters);
                     if (recordCount == "0")//防止并发操作
                     {
                         tran.Commit();
@@ -89,7 +89,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                         return hrResultEntity;
                     }
                     string updateInfoSql = @"UPDATE TP_HR_StaffRecord SET RecordDate = :recordDate,TargetPost = :targetPost,Applicant = :applicant,Reason = :reason,Suggestion = :suggestion,Remarks = :remarks,UpdateUserID = :UpdateUserID,UpdateTime = sysdate WHERE StaffRecordID = :staffRecordID";
-                    workOvertimeIpara = new OracleParameter[] { new OracleParameter(":recordDate", OracleDbType.Date, staffRecordEntity.RecordDate ,ParameterDirection.Input), 
+                    parameters = new OracleParameter[] { new OracleParameter(":recordDate", OracleDbType.Date, staffRecordEntity.RecordDate ,ParameterDirection.Input), 
                                                                new OracleParameter(":targetPost", OracleDbType.Int32, staffRecordEntity.TargetPost , ParameterDirection.Input),
                                                                new OracleParameter(":applicant", OracleDbType.Int32, staffRecordEntity.Applicant , ParameterDirection.Input), 
                                                                new OracleParameter(":reason", OracleDbType.Varchar2, staffRecordEntity.Reason , ParameterDirection.Input), 
@@ -97,7 +97,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                                                                new OracleParameter(":remarks", OracleDbType.Varchar2, staffRecordEntity.Remarks , ParameterDirection.Input),
                                                                new OracleParameter(":UpdateUserID", OracleDbType.Int32, sUserInfo.UserID , ParameterDirection.Input),
                                                                new OracleParameter(":staffRecordID", OracleDbType.Int32, staffRecordEntity.StaffRecordID , ParameterDirection.Input)};
-                    hrResultEntity.OperateStatus = tran.ExecuteNonQuery(updateInfoSql, workOvertimeIpara);
+                    hrResultEntity.OperateStatus = tran.ExecuteNonQuery(updateInfoSql, parameters);
                     hrResultEntity.HRStaffRecordID = staffRecordEntity.StaffRecordID;
                 }
                 if (staffRecordEntity.ApprovalStatus == 3)
@@ -139,15 +139,15 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
         //保存
         public static HRResultEntity SaveHRStaffPostApprovalInfo(int pUserId, DateTime pOPTimeStamp, StaffRecordEntity pStaffRecord, bool pState,string pMemo, SUserInfo sUserInfo)
         {
-            HRResultEntity hrResultEntity = new HRResultEntity() { };
+            HRResultEntity hrResultEntity = new HRResultEntity();
             IDBTransaction tran = ClsDbFactory.CreateDBTransaction(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 tran.Connect();
                 string strSql = @"SELECT * FROM TP_HR_Staff WHERE Staffid =:Staffid And OPTimeStamp= :opTimeStamp";
-                OracleParameter[] workOvertimeIpara ={ new OracleParameter(":Staffid", OracleDbType.Int32, pUserId ,ParameterDirection.Input),
+                OracleParameter[] parameters ={ new OracleParameter(":Staffid", OracleDbType.Int32, pUserId ,ParameterDirection.Input),
                                                        new OracleParameter(":opTimeStamp", OracleDbType.TimeStamp, pOPTimeStamp ,ParameterDirection.Input),};
-                DataTable dtHRStaff = tran.GetSqlResultToDt(strSql, workOvertimeIpara);
+                DataTable dtHRStaff = tran.GetSqlResultToDt(strSql, parameters);
                 if (dtHRStaff == null || !(dtHRStaff.Rows.Count > 0))
                 {
                     tran.Commit();

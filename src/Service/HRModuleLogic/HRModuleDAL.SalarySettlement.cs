@@ -68,7 +68,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     strSql.Clear();
                     strSql.Append(@"select SEQ_SSM_SSStaffSalaryID.nextval from dual");
 
-                    int staffalarayID = Convert.ToInt32(tran.GetSqlResultToStr(strSql.ToString(), null));
+                    int staffSalaryID = Convert.ToInt32(tran.GetSqlResultToStr(strSql.ToString(), null));
                     strSql.Clear();
                     strSql.Append(@"Insert into TP_SSM_StaffSalary");
                     strSql.Append(" (StaffSalaryID,SalarySettlementID,StaffID,AccountMonth,AccountDateFrom,AccountDateTo,");
@@ -79,7 +79,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     strSql.Append(" :AdminSalary,:SettlementAmount,:AdjustmentAmount,:TotalAmount,:AuditStatus,:AccountID,:CreateUserID,:UpdateUserID)");
 
                     parameters = new OracleParameter[] {
-                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffalarayID,ParameterDirection.Input),
+                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffSalaryID,ParameterDirection.Input),
                             new OracleParameter(":SalarySettlementID", OracleDbType.Int32,salarySettlementID,ParameterDirection.Input),
                             new OracleParameter(":StaffID", OracleDbType.Int32,row["StaffID"],ParameterDirection.Input),
 							new OracleParameter(":AccountMonth", OracleDbType.Date,row["AccountMonth"],ParameterDirection.Input),
@@ -122,7 +122,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
                         parameters = new OracleParameter[] {
                             new OracleParameter(":BasicSalaryID", OracleDbType.Int32,basicID,ParameterDirection.Input),
-                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffalarayID,ParameterDirection.Input),
+                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffSalaryID,ParameterDirection.Input),
                             new OracleParameter(":StaffID", OracleDbType.Int32,rowBasic["StaffID"],ParameterDirection.Input),
 							new OracleParameter(":JobsID", OracleDbType.Int32,rowBasic["JobsID"],ParameterDirection.Input),
                             new OracleParameter(":SalaryType", OracleDbType.Int32,Convert.ToInt32(rowBasic["SalaryType"])-1,ParameterDirection.Input),
@@ -164,7 +164,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
                         parameters = new OracleParameter[] {
                             new OracleParameter(":WagesID", OracleDbType.Int32,wagesID,ParameterDirection.Input),
-                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffalarayID,ParameterDirection.Input),
+                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffSalaryID,ParameterDirection.Input),
                             new OracleParameter(":StaffID", OracleDbType.Int32,rowWages["StaffID"],ParameterDirection.Input),
 							new OracleParameter(":WagesJobs", OracleDbType.Int32,rowWages["WagesJobs"],ParameterDirection.Input),
                             new OracleParameter(":PriceType", OracleDbType.Int32,rowWages["PriceType"],ParameterDirection.Input),
@@ -210,7 +210,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
                         parameters = new OracleParameter[] {
                             new OracleParameter(":DefectFineID", OracleDbType.Int32,defectID,ParameterDirection.Input),
-                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffalarayID,ParameterDirection.Input),
+                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffSalaryID,ParameterDirection.Input),
                             new OracleParameter(":StaffID", OracleDbType.Int32,rowDefect["StaffID"],ParameterDirection.Input),
                             new OracleParameter(":StaffStatus", OracleDbType.Int32,rowDefect["StaffStatus"],ParameterDirection.Input),
                             new OracleParameter(":JobsID", OracleDbType.Int32,rowDefect["JobsID"],ParameterDirection.Input),
@@ -250,7 +250,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
                         parameters = new OracleParameter[] {
                             new OracleParameter(":ScrapFineID", OracleDbType.Int32,scrapID,ParameterDirection.Input),
-                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffalarayID,ParameterDirection.Input),
+                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffSalaryID,ParameterDirection.Input),
                             new OracleParameter(":StaffID", OracleDbType.Int32,rowScrap["StaffID"],ParameterDirection.Input),
                             new OracleParameter(":StaffStatus", OracleDbType.Int32,rowScrap["StaffStatus"],ParameterDirection.Input),
                             new OracleParameter(":JobsID", OracleDbType.Int32,rowScrap["JobsID"],ParameterDirection.Input),
@@ -289,7 +289,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
                         parameters = new OracleParameter[] {
                             new OracleParameter(":AdminID", OracleDbType.Int32,AdminID,ParameterDirection.Input),
-                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffalarayID,ParameterDirection.Input),
+                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffSalaryID,ParameterDirection.Input),
                             new OracleParameter(":StaffID", OracleDbType.Int32,rowAdmin["StaffID"],ParameterDirection.Input),
                             new OracleParameter(":JobsID", OracleDbType.Int32,rowAdmin["JobsID"],ParameterDirection.Input),
                             new OracleParameter(":SalaryType", OracleDbType.Int32,rowAdmin["SalaryType"],ParameterDirection.Input),
@@ -323,7 +323,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                             parameters = new OracleParameter[] {
                             new OracleParameter(":AdminRAPID", OracleDbType.Int32,rowAdminDetail["AdminRAPID"],ParameterDirection.Input),
                             new OracleParameter(":AdminID", OracleDbType.Int32,AdminID,ParameterDirection.Input),
-                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffalarayID,ParameterDirection.Input),
+                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffSalaryID,ParameterDirection.Input),
                             new OracleParameter(":StaffID", OracleDbType.Int32,rowAdminDetail["StaffID"],ParameterDirection.Input),
                             new OracleParameter(":AccountID", OracleDbType.Int32,userInfo.AccountID,ParameterDirection.Input),
                             new OracleParameter(":CreateUserID", OracleDbType.Int32,userInfo.UserID,ParameterDirection.Input),
@@ -355,7 +355,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
                         parameters = new OracleParameter[] {
                             new OracleParameter(":ProgressID", OracleDbType.Int32,ProgressID,ParameterDirection.Input),
-                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffalarayID,ParameterDirection.Input),
+                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffSalaryID,ParameterDirection.Input),
                             new OracleParameter(":StaffID", OracleDbType.Int32,rowProgress["StaffID"],ParameterDirection.Input),
                             new OracleParameter(":JobsID", OracleDbType.Int32,rowProgress["JobsID"],ParameterDirection.Input),
                             new OracleParameter(":SalaryType", OracleDbType.Int32,rowProgress["SalaryType"],ParameterDirection.Input),
@@ -389,7 +389,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                             parameters = new OracleParameter[] {
                             new OracleParameter(":ProgressRAPID", OracleDbType.Int32,rowProgressDetail["ProgressRAPID"],ParameterDirection.Input),
                             new OracleParameter(":ProgressID", OracleDbType.Int32,ProgressID,ParameterDirection.Input),
-                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffalarayID,ParameterDirection.Input),
+                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffSalaryID,ParameterDirection.Input),
                             new OracleParameter(":StaffID", OracleDbType.Int32,rowProgressDetail["StaffID"],ParameterDirection.Input),
                             new OracleParameter(":AccountID", OracleDbType.Int32,userInfo.AccountID,ParameterDirection.Input),
                             new OracleParameter(":CreateUserID", OracleDbType.Int32,userInfo.UserID,ParameterDirection.Input),
@@ -419,7 +419,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
                         parameters = new OracleParameter[] {
                             new OracleParameter(":ManagerSalaryID", OracleDbType.Int32,ManagerSalaryID,ParameterDirection.Input),
-                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffalarayID,ParameterDirection.Input),
+                            new OracleParameter(":StaffSalaryID", OracleDbType.Int32,staffSalaryID,ParameterDirection.Input),
                             new OracleParameter(":StaffID", OracleDbType.Int32,rowManager["StaffID"],ParameterDirection.Input),
                             new OracleParameter(":Member", OracleDbType.Int32,rowManager["Member"],ParameterDirection.Input),
                             new OracleParameter(":Salary", OracleDbType.Decimal,rowManager["Salary"],ParameterDirection.Input),

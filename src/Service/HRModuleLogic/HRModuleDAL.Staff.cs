@@ -40,8 +40,8 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
                 #region 指定参数
 
-                string staffEnsureID = "select SEQ_HR_STAFF_STAFFID.nextval from dual";
-                int staffid = Convert.ToInt32(transaction.GetSqlResultToStr(staffEnsureID));
+                string newStaffIDSql = "select SEQ_HR_STAFF_STAFFID.nextval from dual";
+                int staffid = Convert.ToInt32(transaction.GetSqlResultToStr(newStaffIDSql));
                 string sql = " INSERT INTO TP_HR_STAFF ("
                     + "StaffID,StaffCode,StaffName,IDCardNo,Birthday,Gender,MaritalStatus,HomeTown,PolicitalStatus,"
                     + "National,Educational,Graduated,SpecialField,Telephone,Height,BloodGroup,Weight,Address,LaidOff,Disability,"
@@ -146,7 +146,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 string checkStaffCode = "select StaffCode from TP_HR_Staff where StaffCode = :StaffCode";
                 List<string> errorStaffCode = new List<string>();
 
-                string staffEnsureID = "select SEQ_HR_STAFF_STAFFID.nextval from dual";
+                string newStaffIDSql = "select SEQ_HR_STAFF_STAFFID.nextval from dual";
                 string sql = " INSERT INTO TP_HR_STAFF ("
                     + "StaffID,StaffCode,StaffName,IDCardNo,Birthday,Gender,MaritalStatus,HomeTown,PolicitalStatus,"
                     + "National,Educational,Graduated,SpecialField,Telephone,Height,BloodGroup,Weight,Address,LaidOff,Disability,"
@@ -157,7 +157,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     + ":JoinPartyDate,:Email,:OpeningBank,:AccountNo,:Remarks,:AccountID,'1',:CreateUserID,:CreateUserID,"
                     + "sysdate,sysdate,:OrganizationID,:Jobs,:Post,:StaffStatus,decode(:StaffStatus, 0, null, trunc(sysdate)) )";
 
-                List<int> ints = new List<int>();
+                List<int> newStaffIDs = new List<int>();
                 foreach (DataRow item in staffInfo.Rows)
                 {
                     OracleParameter[] parmCheck = { new OracleParameter(":StaffCode", item["员工编码"]) };
@@ -168,8 +168,8 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                         continue;
                     }
 
-                    int staffid = Convert.ToInt32(transaction.GetSqlResultToStr(staffEnsureID));
-                    ints.Add(staffid);
+                    int staffid = Convert.ToInt32(transaction.GetSqlResultToStr(newStaffIDSql));
+                    newStaffIDs.Add(staffid);
                     #region 指定参数                    
                     OracleParameter[] parm ={
                                         new OracleParameter(":StaffID",staffid),new OracleParameter(":StaffCode",item["员工编码"]),
@@ -219,7 +219,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 }
 
                 se.Status = ServiceResultStatus.Succees;
-                se.Result = string.Join(",",ints);
+                se.Result = string.Join(",",newStaffIDs);
 
                 return se;
             }
@@ -267,13 +267,13 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
             {
                 transaction.Connect();
                 #region 查询OPTimeStamp是否匹配
-                string sql_getPak = "SELECT OPTimeStamp FROM tp_hr_staff WHERE Staffid = :StaffID and OPTimeStamp = :OPTimeStamp";
-                OracleParameter[] parm_getUpC ={
+                string sqlTimeStamp = "SELECT OPTimeStamp FROM tp_hr_staff WHERE Staffid = :StaffID and OPTimeStamp = :OPTimeStamp";
+                OracleParameter[] parmTimeStamp ={
                                             new OracleParameter(":StaffID",staffInfo.StaffID),
                                             new OracleParameter(":OPTimeStamp",OracleDbType.TimeStamp,staffInfo.OPTimeStamp,ParameterDirection.Input),
                                           };
-                DataSet dsReturn_getPak = transaction.GetSqlResultToDs(sql_getPak, parm_getUpC);
-                if (null != dsReturn_getPak && dsReturn_getPak.Tables[0].Rows.Count == 0)
+                DataSet dsTimeStamp = transaction.GetSqlResultToDs(sqlTimeStamp, parmTimeStamp);
+                if (null != dsTimeStamp && dsTimeStamp.Tables[0].Rows.Count == 0)
                 {
                     transaction.Commit();
                     transaction.Disconnect();

@@ -40,13 +40,13 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 #region 检查时间戳	
 
                 string sqlstr = "SELECT * FROM TP_HR_Staff WHERE Staffid =:Staffid And OPTimeStamp= :opTimeStamp";
-                var oralceParams = new OracleParameter[]
+                var oracleParams = new OracleParameter[]
 				{
 					new OracleParameter(":Staffid",OracleDbType.Int32,pUserId,ParameterDirection.Input),
 					new OracleParameter(":opTimeStamp",OracleDbType.TimeStamp,pOPTimeStamp,ParameterDirection.Input)
 				};
 
-                DataTable dt = iDBTransaction.GetSqlResultToDt(sqlstr, oralceParams);
+                DataTable dt = iDBTransaction.GetSqlResultToDt(sqlstr, oracleParams);
                 if (dt == null || dt.Rows.Count <= 0)
                 {
                     iDBTransaction.Commit();
@@ -77,12 +77,12 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
                     #region 新增离职记录sql
                     //序列
-                    String str = iDBTransaction.GetSqlResultToStr(@"Select SEQ_HR_STAFFRECORD_ID.nextval from dual", null);
+                    String newStaffRecordID = iDBTransaction.GetSqlResultToStr(@"Select SEQ_HR_STAFFRECORD_ID.nextval from dual", null);
                     string sqliRecord = " INSERT INTO TP_HR_STAFFRECORD (StaffRecordID,StaffID,StaffCode,RecordDate,RecordType,OriginalStaffStatus,OriginalJobs,OriginalOrganizationID,OriginalPost,TargetStaffStatus,TargetJobs,TargetOrganizationID,TargetPost,Applicant,Reason,Suggestion,ApprovalStatus,Approver,ApprovalDate,Remarks,AccountID,ValueFlag,CreateUserID,UpdateUserID) VALUES  (:StaffRecordID,:StaffID,:StaffCode,:RecordDate,:RecordType,:OriginalStaffStatus,:OriginalJobs,:OriginalOrganizationID,:OriginalPost,:TargetStaffStatus,:TargetJobs,:TargetOrganizationID,:TargetPost,:Applicant,:Reason,:Suggestion,:ApprovalStatus,:Approver,FUN_CMN_GetAccountDate(:ACCOUNTID),:Remarks,:AccountID,:ValueFlag,:CreateUserID,:UpdateUserID )";
 
                     OracleParameter[] p1 = new OracleParameter[]
 					{
-						new OracleParameter(":StaffRecordID",OracleDbType.Int32,Convert.ToInt32(str),ParameterDirection.Input),
+						new OracleParameter(":StaffRecordID",OracleDbType.Int32,Convert.ToInt32(newStaffRecordID),ParameterDirection.Input),
 						new OracleParameter(":StaffID",OracleDbType.Int32,pStaffRecord.StaffID,ParameterDirection.Input),
 						new OracleParameter(":StaffCode",OracleDbType.Varchar2,dt.Rows[0]["StaffCode"].ToString(),ParameterDirection.Input),
 						new OracleParameter(":RecordDate",OracleDbType.Date,pStaffRecord.RecordDate,ParameterDirection.Input),
@@ -109,7 +109,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     #endregion
 
                     hre.OperateStatus = iDBTransaction.ExecuteNonQuery(sqliRecord, p1);
-                    hre.HRStaffRecordID = Convert.ToInt32(str);
+                    hre.HRStaffRecordID = Convert.ToInt32(newStaffRecordID);
                 }
                 #endregion
 
@@ -219,29 +219,29 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 								WHERE StaffID IN (" + idNames + ")";
                 int count = iDBTransaction.ExecuteNonQuery(sqlUpdate, idParams);
 
-                StaffRecordEntity sre2 = new StaffRecordEntity();
-                sre2.RecordDate = DateTime.Now;
-                sre2.Applicant = sUserInfo.UserID;
-                sre2.Reason = "-";
-                sre2.Suggestion = "-";
-                sre2.ApprovalStatus = 3;//已批准
-                sre2.Remarks = "一键离职";
+                StaffRecordEntity turnoverRecord = new StaffRecordEntity();
+                turnoverRecord.RecordDate = DateTime.Now;
+                turnoverRecord.Applicant = sUserInfo.UserID;
+                turnoverRecord.Reason = "-";
+                turnoverRecord.Suggestion = "-";
+                turnoverRecord.ApprovalStatus = 3;//已批准
+                turnoverRecord.Remarks = "一键离职";
 
                 int count1 = 0;
                 #region 写入离职记录
                 //写入离职记录
                 sqlUpdate = " INSERT INTO TP_HR_STAFFRECORD (StaffRecordID,StaffID,StaffCode,RecordDate,RecordType,OriginalStaffStatus,OriginalJobs,OriginalOrganizationID,OriginalPost,TargetStaffStatus,TargetJobs,TargetOrganizationID,TargetPost,Applicant,Reason,Suggestion,ApprovalStatus,Approver,ApprovalDate,Remarks,AccountID,ValueFlag,CreateUserID,UpdateUserID) VALUES  (:StaffRecordID,:StaffID,:StaffCode,:RecordDate,:RecordType,:OriginalStaffStatus,:OriginalJobs,:OriginalOrganizationID,:OriginalPost,:TargetStaffStatus,:TargetJobs,:TargetOrganizationID,:TargetPost,:Applicant,:Reason,:Suggestion,:ApprovalStatus,:Approver,FUN_CMN_GetAccountDate(:ACCOUNTID),:Remarks,:AccountID,:ValueFlag,:CreateUserID,:UpdateUserID )";
-                string str = string.Empty;
+                string newStaffRecordID = string.Empty;
                 foreach (DataRow dr in dtMain.Rows)
                 {
                     //询编码
-                    str = iDBTransaction.GetSqlResultToStr(@"Select SEQ_HR_STAFFRECORD_ID.nextval from dual", null);
+                    newStaffRecordID = iDBTransaction.GetSqlResultToStr(@"Select SEQ_HR_STAFFRECORD_ID.nextval from dual", null);
                     OracleParameter[] p1 = new OracleParameter[]
 					{
-						new OracleParameter(":StaffRecordID",OracleDbType.Int32,Convert.ToInt32(str),ParameterDirection.Input),
+						new OracleParameter(":StaffRecordID",OracleDbType.Int32,Convert.ToInt32(newStaffRecordID),ParameterDirection.Input),
 						new OracleParameter(":StaffID",OracleDbType.Int32,Convert.ToInt32(dr["staffID"]),ParameterDirection.Input),
 						new OracleParameter(":StaffCode",OracleDbType.Varchar2,dr["StaffCode"].ToString(),ParameterDirection.Input),
-						new OracleParameter(":RecordDate",OracleDbType.Date,sre2.RecordDate,ParameterDirection.Input),
+						new OracleParameter(":RecordDate",OracleDbType.Date,turnoverRecord.RecordDate,ParameterDirection.Input),
 						new OracleParameter(":RecordType",OracleDbType.Int32,6,ParameterDirection.Input),	
 						new OracleParameter(":OriginalStaffStatus",OracleDbType.Int32,Convert.ToInt32(dr["StaffStatus"].ToString()),ParameterDirection.Input),
 						new OracleParameter(":OriginalJobs",OracleDbType.Int32,Convert.ToInt32(dr["Jobs"].ToString()),ParameterDirection.Input),						
@@ -251,12 +251,12 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 						new OracleParameter(":TargetJobs",OracleDbType.Int32,Convert.ToInt32(dr["Jobs"].ToString()),ParameterDirection.Input),						
 						new OracleParameter(":TargetOrganizationID",OracleDbType.Int32,Convert.ToInt32(dr["OrganizationID"].ToString()),ParameterDirection.Input),
 						new OracleParameter(":TargetPost",OracleDbType.Int32,Convert.ToInt32(dr["Post"].ToString()),ParameterDirection.Input),						
-						new OracleParameter(":Applicant",OracleDbType.Int32,sre2.Applicant,ParameterDirection.Input),	
-						new OracleParameter(":Reason",OracleDbType.Varchar2,sre2.Reason,ParameterDirection.Input),
-						new OracleParameter(":Suggestion",OracleDbType.Varchar2,sre2.Suggestion,ParameterDirection.Input),
-						new OracleParameter(":ApprovalStatus",OracleDbType.Int32,sre2.ApprovalStatus,ParameterDirection.Input),
+						new OracleParameter(":Applicant",OracleDbType.Int32,turnoverRecord.Applicant,ParameterDirection.Input),	
+						new OracleParameter(":Reason",OracleDbType.Varchar2,turnoverRecord.Reason,ParameterDirection.Input),
+						new OracleParameter(":Suggestion",OracleDbType.Varchar2,turnoverRecord.Suggestion,ParameterDirection.Input),
+						new OracleParameter(":ApprovalStatus",OracleDbType.Int32,turnoverRecord.ApprovalStatus,ParameterDirection.Input),
 						new OracleParameter(":Approver",OracleDbType.Int32,sUserInfo.UserID,ParameterDirection.Input),
-						new OracleParameter(":Remarks",OracleDbType.Varchar2,sre2.Remarks,ParameterDirection.Input),	
+						new OracleParameter(":Remarks",OracleDbType.Varchar2,turnoverRecord.Remarks,ParameterDirection.Input),	
 						new OracleParameter(":AccountID",OracleDbType.Int32,sUserInfo.AccountID,ParameterDirection.Input),
 						new OracleParameter(":ValueFlag",OracleDbType.Int32,1,ParameterDirection.Input),
 						new OracleParameter(":CreateUserID",OracleDbType.Int32,sUserInfo.UserID,ParameterDirection.Input),
@@ -339,13 +339,13 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 
                 sre.Result = string.Concat(sre.Result).TrimEnd(',');
 
-                StaffRecordEntity sre2 = new StaffRecordEntity();
-                sre2.RecordDate = DateTime.Now;
-                sre2.Applicant = sUserInfo.UserID;
-                sre2.Reason = "-";
-                sre2.Suggestion = "-";
-                sre2.ApprovalStatus = 3;//已批准
-                sre2.Remarks = "一键导入离职";
+                StaffRecordEntity turnoverRecord = new StaffRecordEntity();
+                turnoverRecord.RecordDate = DateTime.Now;
+                turnoverRecord.Applicant = sUserInfo.UserID;
+                turnoverRecord.Reason = "-";
+                turnoverRecord.Suggestion = "-";
+                turnoverRecord.ApprovalStatus = 3;//已批准
+                turnoverRecord.Remarks = "一键导入离职";
 
                 int count1 = 0;
                 sqlUpdate = "INSERT INTO TP_HR_STAFFRECORD(\n StaffRecordID\n,StaffID\n,StaffCode\n,RecordDate\n,RecordType\n,OriginalStaffStatus\n,OriginalJobs\n,OriginalOrganizationID\n,OriginalPost\n,TargetStaffStatus\n,TargetJobs\n,TargetOrganizationID\n,TargetPost\n,Applicant\n,Reason\n,Suggestion\n,ApprovalStatus\n,Approver\n,ApprovalDate\n,Remarks\n,AccountID\n,ValueFlag\n,CreateUserID\n,UpdateUserID)\n SELECT SEQ_HR_STAFFRECORD_ID.nextval\n,StaffID\n,StaffCode\n,SYSDATE\n,:RecordType\n,StaffStatus\n,Jobs\n,OrganizationID\n,POST\n,:TargetStaffStatus\n,Jobs\n,OrganizationID\n,POST\n,:Applicant\n,:Reason\n,:Suggestion\n,:ApprovalStatus\n,:Approver\n,SYSDATE\n,:Remarks\n,:AccountID\n,:ValueFlag\n,:CreateUserID\n,:UpdateUserID\n FROM TP_HR_STAFF\n WHERE StaffID IN (" + sre.Result + ")";
@@ -353,12 +353,12 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 				{
 					new OracleParameter(":RecordType",OracleDbType.Int32,6,ParameterDirection.Input),
 					new OracleParameter(":TargetStaffStatus",OracleDbType.Int32,3,ParameterDirection.Input),
-					new OracleParameter(":Applicant",OracleDbType.Int32,sre2.Applicant,ParameterDirection.Input),	
-					new OracleParameter(":Reason",OracleDbType.Varchar2,sre2.Reason,ParameterDirection.Input),
-					new OracleParameter(":Suggestion",OracleDbType.Varchar2,sre2.Suggestion,ParameterDirection.Input),
-					new OracleParameter(":ApprovalStatus",OracleDbType.Int32,sre2.ApprovalStatus,ParameterDirection.Input),
+					new OracleParameter(":Applicant",OracleDbType.Int32,turnoverRecord.Applicant,ParameterDirection.Input),	
+					new OracleParameter(":Reason",OracleDbType.Varchar2,turnoverRecord.Reason,ParameterDirection.Input),
+					new OracleParameter(":Suggestion",OracleDbType.Varchar2,turnoverRecord.Suggestion,ParameterDirection.Input),
+					new OracleParameter(":ApprovalStatus",OracleDbType.Int32,turnoverRecord.ApprovalStatus,ParameterDirection.Input),
 					new OracleParameter(":Approver",OracleDbType.Int32,sUserInfo.UserID,ParameterDirection.Input),
-					new OracleParameter(":Remarks",OracleDbType.Varchar2,sre2.Remarks,ParameterDirection.Input),	
+					new OracleParameter(":Remarks",OracleDbType.Varchar2,turnoverRecord.Remarks,ParameterDirection.Input),	
 					new OracleParameter(":AccountID",OracleDbType.Int32,sUserInfo.AccountID,ParameterDirection.Input),
 					new OracleParameter(":ValueFlag",OracleDbType.Int32,1,ParameterDirection.Input),
 					new OracleParameter(":CreateUserID",OracleDbType.Int32,sUserInfo.UserID,ParameterDirection.Input),
