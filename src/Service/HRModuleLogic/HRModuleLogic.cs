@@ -582,8 +582,8 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                         }
                         else if ("考勤日期".Equals(dc.ColumnName))
                         {
-                            DateTime whyDate = Convert.ToDateTime(columnValue);
-                            dr["AttendanceDate"] = new DateTime(whyDate.Year, whyDate.Month, whyDate.Day);
+                            DateTime importedDate = Convert.ToDateTime(columnValue);
+                            dr["AttendanceDate"] = new DateTime(importedDate.Year, importedDate.Month, importedDate.Day);
                         }
                         else if ("考勤卡号".Equals(dc.ColumnName))
                         {
@@ -642,8 +642,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                         }
                         else if ("迟到早退次数".Equals(dc.ColumnName))
                         {
-                            int whyTardinessTimes = Convert.ToInt32(columnValue);
-                            dr["TardinessTimes"] = whyTardinessTimes;
+                            dr["TardinessTimes"] = Convert.ToInt32(columnValue);
                         }
                         else if ("备注".Equals(dc.ColumnName))
                         {
@@ -832,7 +831,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     {
                         foreach (DataRow dr in ds.Tables[0].Rows)
                         {
-                            dr["MealDate"] = (DateTime)searchDailyMealEntity.MealDate;
+                            dr["MealDate"] = searchDailyMealEntity.MealDate;
                         }
                     }
                 }
@@ -906,8 +905,8 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                         }
                         else if ("报餐日期".Equals(dc.ColumnName))
                         {
-                            DateTime whyDate = Convert.ToDateTime(columnValue);
-                            dr["MealDate"] = new DateTime(whyDate.Year, whyDate.Month, whyDate.Day);
+                            DateTime importedDate = Convert.ToDateTime(columnValue);
+                            dr["MealDate"] = new DateTime(importedDate.Year, importedDate.Month, importedDate.Day);
                         }
                         else if ("预定早餐".Equals(dc.ColumnName) && pStatus == FormMode.Add)
                         {
