@@ -221,7 +221,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     return hrResultEntity;
                 }
 
-                #region --1、更新TP_HR_STAFFRECORD表--
+                #region --更新TP_HR_STAFFRECORD表--
                 hrResultEntity.OperateStatus += UpdateHRApprovalInfo(dtUser, dtApproval, pState, pMemo, sUserInfo, tran);
                 #endregion
 

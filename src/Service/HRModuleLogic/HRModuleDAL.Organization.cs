@@ -26,14 +26,14 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
         /// <returns></returns>
         public static HRResultEntity SaveTargetOrganizationInfo(StaffRecordEntity staffRecordEntity,SUserInfo sUserInfo, WCFConstant.FormMode editStatus)
         {
-            #region 6验证数据库连接
+            #region 验证数据库连接
             HRResultEntity hrResultEntity = new HRResultEntity();
             IDBTransaction tran = ClsDbFactory.CreateDBTransaction(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 tran.Connect();
                 string CommandInfo = string.Empty;
-                #region 7 检查该调动申请人信息记录是否存在
+                #region 检查该调动申请人信息记录是否存在
                 string strStaffInfoCommand = "SELECT StaffID FROM TP_HR_Staff WHERE AccountID = :AccountID AND StaffID = :staffID";
                 OracleParameter[] getParStaffInfo = {
                                                       new OracleParameter(":AccountID", OracleDbType.Int32, sUserInfo.AccountID, ParameterDirection.Input),
@@ -51,7 +51,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 }
                 #endregion
 
-                #region 8 保存调动申请人信息
+                #region 保存调动申请人信息
                 if (editStatus == WCFConstant.FormMode.Add)
                 {          
                     //检查 该申请人是否存在未审核记录
@@ -75,7 +75,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                         int staffRecordID = Convert.ToInt32(tran.GetSqlResultToStr("Select SEQ_HR_STAFFRECORD_ID.nextval from dual", null));
 
                         string Processcommand = @"INSERT INTO TP_HR_StaffRecord (StaffRecordID,StaffID,StaffCode,RecordDate,RecordType,ExProbationEndDate,ApprovalStatus,Approver,ApprovalDate,OriginalOrganizationID,OriginalStaffStatus,OriginalJobs,OriginalPost,TargetOrganizationID,TargetStaffStatus,TargetJobs,TargetPost,Applicant,Reason,Suggestion,Remarks,AccountID,CreateTime,UpdateTime,UpdateUserID,CreateUserID) VALUES (:StaffRecordID,:staffID,:staffCode,:recordDate,:recordType,:exProbationEndDate,:approvalStatus,:Approver,FUN_CMN_GetAccountDate(:ACCOUNTID),:originalOrganizationID,:originalStaffStatus,:originalJobs,:originalPost,:targetOrganizationID,:targetStaffStatus,:targetJobs,:targetPost,:applicant,:reason,:suggestion,:remarks,:AccountID,sysdate,sysdate,:UpdateUserID,:CreateUserID)";
-                        #region 9 保存数据
+                        #region 保存数据
                         OracleParameter[] getPar ={
                                             new OracleParameter(":StaffRecordID",OracleDbType.Int32,staffRecordID,ParameterDirection.Input),       
                                             new OracleParameter(":staffID",OracleDbType.Int32,staffRecordEntity.StaffID,ParameterDirection.Input),
@@ -103,7 +103,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                                          };
                         #endregion
 
-                        #region 10 处理参数的特殊值
+                        #region 处理参数的特殊值
                         foreach (OracleParameter parameter in getPar)
                         {
                             if (string.Concat(parameter.Value).Equals(""))
@@ -116,10 +116,10 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 }
                 #endregion
 
-                #region 8 更新调动申请人信息
+                #region 更新调动申请人信息
                 if (editStatus == WCFConstant.FormMode.Edit)
                 {
-                        #region 10 修改数据库信息
+                        #region 修改数据库信息
                         //检查该记录信息是否存在，若存在判断OPTimeStamp是否相符合
                         CommandInfo = "SELECT Count(*) FROM TP_HR_STAFFRECORD WHERE StaffRecordID = :staffRecordID And OPTimeStamp = :OPTimeStamp";
                         OracleParameter[] getPar = new OracleParameter[]
@@ -158,7 +158,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                               
                                         };
                             #endregion
-                            #region 11 处理参数的特殊值
+                            #region 处理参数的特殊值
                             foreach (OracleParameter parameter in getPar)
                             {
                                 if (string.Concat(parameter.Value).Equals(""))
@@ -234,7 +234,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
             }
             #endregion
 
-            #region 19 异常处理
+            #region 异常处理
             catch (Exception ex)
             {
 
@@ -273,14 +273,14 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
         /// <returns></returns>
         public static HRResultEntity SaveHRStaffOrganizationApprovalInfo(int pUserId, DateTime pOPTimeStamp, StaffRecordEntity pStaffRecord, bool pState, string pMemo, SUserInfo sUserInfo)
         {
-            #region 1.判断连接状态如果为断开就连接数据库
+            #region 判断连接状态如果为断开就连接数据库
             HRResultEntity hrResultEntity = new HRResultEntity();
             IDBTransaction tran = ClsDbFactory.CreateDBTransaction(DataBaseType.Oracle, DataManager.ConnectionString);
             try
             {
                 tran.Connect();
 
-                #region 5. 检查该人员信息是否存在
+                #region 检查该人员信息是否存在
                 OracleParameter[] getPar ={
                                            new OracleParameter(":Staffid",OracleDbType.Int32,pUserId,ParameterDirection.Input),            
                                            new OracleParameter(":opTimeStamp",OracleDbType.TimeStamp,pOPTimeStamp,ParameterDirection.Input)
@@ -296,7 +296,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 }
                 #endregion
 
-                #region 6 检查调动记录信息是否存在
+                #region 检查调动记录信息是否存在
                 OracleParameter[] getParRecord ={
                                                   new OracleParameter(":staffRecordID",OracleDbType.Int32,pStaffRecord.StaffRecordID,ParameterDirection.Input),            
                                                   new OracleParameter(":oPTimeStamp",OracleDbType.TimeStamp,pStaffRecord.OPTimeStamp,ParameterDirection.Input)
