@@ -158,9 +158,9 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                         strSql.Clear();
                         strSql.Append(@"Insert into TP_SSM_Wages");
                         strSql.Append(" (WagesID,StaffSalaryID,StaffID,WagesJobs,PriceType,SalaryType,AccountDateFrom,AccountDateTo,BarCode,KilnID,");
-                        strSql.Append(" KilnCarID,IntoKilnTime,OutKilnTime,GoodsId,GoodsLevelTypeID,\r\n                                    Wages,Salary,Remarks,AccountID,CreateUserID,UpdateUserID)");
+                        strSql.Append(" KilnCarID,IntoKilnTime,OutKilnTime,GoodsId,GoodsLevelTypeID,Wages,Salary,Remarks,AccountID,CreateUserID,UpdateUserID)");
                         strSql.Append(" values (:WagesID,:StaffSalaryID,:StaffID,:WagesJobs,:PriceType,:SalaryType,:AccountDateFrom,:AccountDateTo,:BarCode,:KilnID,");
-                        strSql.Append(" :KilnCarID,:IntoKilnTime,:OutKilnTime,:GoodsId,:GoodsLevelTypeID,\r\n                                    :Wages,:Salary,:Remarks,:AccountID,:CreateUserID,:UpdateUserID)");
+                        strSql.Append(" :KilnCarID,:IntoKilnTime,:OutKilnTime,:GoodsId,:GoodsLevelTypeID,:Wages,:Salary,:Remarks,:AccountID,:CreateUserID,:UpdateUserID)");
 
                         parameters = new OracleParameter[] {
                             new OracleParameter(":WagesID", OracleDbType.Int32,wagesID,ParameterDirection.Input),

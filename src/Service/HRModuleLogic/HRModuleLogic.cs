@@ -1370,14 +1370,10 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 if(searchStaffEntity.ManagerSalaryID!=0)
                 {
                     sql = sql
-                        + " AND not Exists (\r\n"
-                        + "                                    Select * from TP_TAT_MANAGERS managers\r\n"
-                        + "                                    where Staff.STAFFID = managers.MANAGER and managers.ManagerSalaryID= "
-                        + searchStaffEntity.ManagerSalaryID + ")\r\n"
-                        + "                                 AND not Exists (\r\n"
-                        + "                                    Select * from TP_TAT_Members members \r\n"
-                        + "                                    where Staff.STAFFID = members.Member and members.ManagerSalaryID= "
-                        + searchStaffEntity.ManagerSalaryID + ")";
+                        + " AND not Exists (Select * from TP_TAT_MANAGERS managers"
+                        + " where Staff.STAFFID = managers.MANAGER and managers.ManagerSalaryID= " + searchStaffEntity.ManagerSalaryID + ")"
+                        + " AND not Exists (Select * from TP_TAT_Members members"
+                        + " where Staff.STAFFID = members.Member and members.ManagerSalaryID= " + searchStaffEntity.ManagerSalaryID + ")";
                 }
                 
                 List<OracleParameter> parms = new List<OracleParameter>
