@@ -631,7 +631,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                             }
                             else if ("旷工".Equals(columnValue))
                             {
-                                dr["AbsenceReason"] = (int)AbsenceReason.Hugh;
+                                dr["AbsenceReason"] = (int)AbsenceReason.Absenteeism;
                                 dr["AbsenceReasonName"] = "旷工";
                             }
                             else

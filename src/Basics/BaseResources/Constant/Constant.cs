@@ -47,7 +47,7 @@ namespace Brisalin.LANLEVO.PRD.Basics.BaseResources.Constant
         Rest = 0,
         Sick = 1,
         Matters = 2,
-        Hugh = 3,
+        Absenteeism = 3,
         Other = 4
     }
 
