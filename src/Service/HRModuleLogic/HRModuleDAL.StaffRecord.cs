@@ -84,20 +84,20 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 backinfo.OperateStatus = db.ExecuteNonQuery(sqlStr, paras);
                 backinfo.HRStaffRecordID = Convert.ToInt32(id);
 
-                var sqltrig = "Update TP_HR_Staff Set ExProbationEndDate = :pExProbationEndDate WHERE StaffID = :pStaffID";
-                OracleParameter[] parastrig = new OracleParameter[] 
+                var sqlExProbationEndDate = "Update TP_HR_Staff Set ExProbationEndDate = :pExProbationEndDate WHERE StaffID = :pStaffID";
+                OracleParameter[] parasExProbationEndDate = new OracleParameter[] 
                 {
                     new OracleParameter(":pExProbationEndDate", OracleDbType.Date, staffrecord.ExProbationEndDate, ParameterDirection.Input),
                     new OracleParameter(":pStaffID", OracleDbType.Int32,staffrecord.StaffID, ParameterDirection.Input),
                 };
-                foreach (OracleParameter p in parastrig)
+                foreach (OracleParameter p in parasExProbationEndDate)
                 {
                     if (string.IsNullOrEmpty(p.Value + ""))
                     {
                         p.Value = DBNull.Value;
                     }
                 }
-                db.ExecuteNonQuery(sqltrig, parastrig);
+                db.ExecuteNonQuery(sqlExProbationEndDate, parasExProbationEndDate);
                 //审批通过直接修改员工基本信息
                 if (staffrecord.ApprovalStatus == 3)//审批通过
                 {
@@ -215,20 +215,20 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 backinfo.OperateStatus = db.ExecuteNonQuery(sqlStr, paras);
                 backinfo.HRStaffRecordID = staffrecord.StaffRecordID;
 
-                var sqltrig = "Update TP_HR_Staff Set ExProbationEndDate = :pExProbationEndDate WHERE StaffID = :pStaffID";
-                OracleParameter[] parastrig = new OracleParameter[] 
+                var sqlExProbationEndDate = "Update TP_HR_Staff Set ExProbationEndDate = :pExProbationEndDate WHERE StaffID = :pStaffID";
+                OracleParameter[] parasExProbationEndDate = new OracleParameter[] 
                 {
                     new OracleParameter(":pExProbationEndDate", OracleDbType.Date, staffrecord.ExProbationEndDate, ParameterDirection.Input),
                     new OracleParameter(":pStaffID", OracleDbType.Int32,staffrecord.StaffID, ParameterDirection.Input),
                 };
-                foreach (OracleParameter p in parastrig)
+                foreach (OracleParameter p in parasExProbationEndDate)
                 {
                     if (string.IsNullOrEmpty(p.Value + ""))
                     {
                         p.Value = DBNull.Value;
                     }
                 }
-                db.ExecuteNonQuery(sqltrig, parastrig);
+                db.ExecuteNonQuery(sqlExProbationEndDate, parasExProbationEndDate);
                 db.Commit();
                 db.Disconnect();
                 return backinfo;
