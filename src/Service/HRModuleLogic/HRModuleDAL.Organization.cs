@@ -32,7 +32,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
             try
             {
                 tran.Connect();
-                string CommandInfo = string.Empty;
+                string sql = string.Empty;
                 #region 检查该调动申请人信息记录是否存在
                 string strStaffInfoCommand = "SELECT StaffID FROM TP_HR_Staff WHERE AccountID = :AccountID AND StaffID = :staffID";
                 OracleParameter[] getParStaffInfo = {
@@ -74,7 +74,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     {
                         int staffRecordID = Convert.ToInt32(tran.GetSqlResultToStr("Select SEQ_HR_STAFFRECORD_ID.nextval from dual", null));
 
-                        string Processcommand = @"INSERT INTO TP_HR_StaffRecord (StaffRecordID,StaffID,StaffCode,RecordDate,RecordType,ExProbationEndDate,ApprovalStatus,Approver,ApprovalDate,OriginalOrganizationID,OriginalStaffStatus,OriginalJobs,OriginalPost,TargetOrganizationID,TargetStaffStatus,TargetJobs,TargetPost,Applicant,Reason,Suggestion,Remarks,AccountID,CreateTime,UpdateTime,UpdateUserID,CreateUserID) VALUES (:StaffRecordID,:staffID,:staffCode,:recordDate,:recordType,:exProbationEndDate,:approvalStatus,:Approver,FUN_CMN_GetAccountDate(:ACCOUNTID),:originalOrganizationID,:originalStaffStatus,:originalJobs,:originalPost,:targetOrganizationID,:targetStaffStatus,:targetJobs,:targetPost,:applicant,:reason,:suggestion,:remarks,:AccountID,sysdate,sysdate,:UpdateUserID,:CreateUserID)";
+                        string sqlInsertRecord = @"INSERT INTO TP_HR_StaffRecord (StaffRecordID,StaffID,StaffCode,RecordDate,RecordType,ExProbationEndDate,ApprovalStatus,Approver,ApprovalDate,OriginalOrganizationID,OriginalStaffStatus,OriginalJobs,OriginalPost,TargetOrganizationID,TargetStaffStatus,TargetJobs,TargetPost,Applicant,Reason,Suggestion,Remarks,AccountID,CreateTime,UpdateTime,UpdateUserID,CreateUserID) VALUES (:StaffRecordID,:staffID,:staffCode,:recordDate,:recordType,:exProbationEndDate,:approvalStatus,:Approver,FUN_CMN_GetAccountDate(:ACCOUNTID),:originalOrganizationID,:originalStaffStatus,:originalJobs,:originalPost,:targetOrganizationID,:targetStaffStatus,:targetJobs,:targetPost,:applicant,:reason,:suggestion,:remarks,:AccountID,sysdate,sysdate,:UpdateUserID,:CreateUserID)";
                         #region 保存数据
                         OracleParameter[] getPar ={
                                             new OracleParameter(":StaffRecordID",OracleDbType.Int32,staffRecordID,ParameterDirection.Input),       
@@ -110,7 +110,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                                 parameter.Value = DBNull.Value;
                         }
                         #endregion
-                        hrResultEntity.OperateStatus = tran.ExecuteNonQuery(Processcommand, getPar);
+                        hrResultEntity.OperateStatus = tran.ExecuteNonQuery(sqlInsertRecord, getPar);
                         hrResultEntity.HRStaffRecordID = staffRecordID;
                     }
                 }
@@ -121,13 +121,13 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 {
                         #region 修改数据库信息
                         //检查该记录信息是否存在，若存在判断OPTimeStamp是否相符合
-                        CommandInfo = "SELECT Count(*) FROM TP_HR_STAFFRECORD WHERE StaffRecordID = :staffRecordID And OPTimeStamp = :OPTimeStamp";
+                        sql = "SELECT Count(*) FROM TP_HR_STAFFRECORD WHERE StaffRecordID = :staffRecordID And OPTimeStamp = :OPTimeStamp";
                         OracleParameter[] getPar = new OracleParameter[]
                                         {
                                            new OracleParameter(":staffRecordID", OracleDbType.Int32, staffRecordEntity.StaffRecordID, ParameterDirection.Input),
                                            new OracleParameter(":OPTimeStamp",OracleDbType.TimeStamp,staffRecordEntity.OPTimeStamp,ParameterDirection.Input),
                                         };
-                        string recordCount = tran.GetSqlResultToStr(CommandInfo, getPar);
+                        string recordCount = tran.GetSqlResultToStr(sql, getPar);
                         //不存在，则报错
                         if ("0".Equals(recordCount))
                         {
@@ -139,7 +139,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                         }
                         else
                         {
-                            string Processcommand = @"UPDATE TP_HR_StaffRecord SET RecordDate = :recordDate,TargetOrganizationID = :targetOrganizationID,TargetStaffStatus = :targetStaffStatus,TargetJobs = :targetJobs,TargetPost = :targetPost ,ExProbationEndDate = :exProbationEndDate,Applicant = :applicant,Reason = :reason,Suggestion = :suggestion,Remarks = :remarks,UpdateUserID = :UpdateUserID,UpdateTime = sysdate WHERE StaffRecordID = :staffRecordID";
+                            string sqlUpdateRecord = @"UPDATE TP_HR_StaffRecord SET RecordDate = :recordDate,TargetOrganizationID = :targetOrganizationID,TargetStaffStatus = :targetStaffStatus,TargetJobs = :targetJobs,TargetPost = :targetPost ,ExProbationEndDate = :exProbationEndDate,Applicant = :applicant,Reason = :reason,Suggestion = :suggestion,Remarks = :remarks,UpdateUserID = :UpdateUserID,UpdateTime = sysdate WHERE StaffRecordID = :staffRecordID";
                             //存在，则可以修改
                             getPar = new OracleParameter[]
                                         {  
@@ -165,14 +165,14 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                                     parameter.Value = DBNull.Value;
                             }
                             #endregion
-                            hrResultEntity.OperateStatus = tran.ExecuteNonQuery(Processcommand, getPar);
+                            hrResultEntity.OperateStatus = tran.ExecuteNonQuery(sqlUpdateRecord, getPar);
                             hrResultEntity.HRStaffRecordID = staffRecordEntity.StaffRecordID;
                         }                 
                 }
                 #endregion
 
                 #region 更新人力资源人员基础信息 试用期结束日期
-                CommandInfo = "Update TP_HR_Staff Set ExProbationEndDate = :pExProbationEndDate WHERE StaffID = :pStaffID";
+                sql = "Update TP_HR_Staff Set ExProbationEndDate = :pExProbationEndDate WHERE StaffID = :pStaffID";
                 OracleParameter[] pars ={
                                             new OracleParameter(":pExProbationEndDate",OracleDbType.Date, staffRecordEntity.ExProbationEndDate,ParameterDirection.Input),
                                             new OracleParameter(":pStaffID",OracleDbType.Int32,staffRecordEntity.StaffID,ParameterDirection.Input)
@@ -182,7 +182,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     if (String.IsNullOrEmpty(string.Concat(parameter.Value)))
                         parameter.Value = DBNull.Value;
                 }
-                tran.ExecuteNonQuery(CommandInfo, pars);
+                tran.ExecuteNonQuery(sql, pars);
                 #endregion
 
                 #region 已批准
@@ -197,20 +197,20 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     lstParsUpdate.Add(new OracleParameter(":pStaffID", OracleDbType.Int32, staffRecordEntity.StaffID, ParameterDirection.Input));
 
 
-                    CommandInfo = " UPDATE  TP_HR_STAFF SET  OrganizationID = :organizationID ,StaffStatus=:staffStatus ,ExProbationEndDate=:exProbationEndDate";
+                    sql = " UPDATE  TP_HR_STAFF SET  OrganizationID = :organizationID ,StaffStatus=:staffStatus ,ExProbationEndDate=:exProbationEndDate";
                     if (staffRecordEntity.TargetJobs != -1000)
                     {
-                        CommandInfo += " ,Jobs = :jobs";
+                        sql += " ,Jobs = :jobs";
                         lstParsUpdate.Add(new OracleParameter(":jobs", OracleDbType.Int32, staffRecordEntity.TargetJobs, ParameterDirection.Input));
                     }
                     if (staffRecordEntity.TargetPost != -1000)
                     {
-                        CommandInfo += " ,Post = :post";
+                        sql += " ,Post = :post";
                         lstParsUpdate.Add(new OracleParameter(":post", OracleDbType.Int32, staffRecordEntity.TargetPost, ParameterDirection.Input));
                     }
-                    CommandInfo += " ,UpdateUserID=:pUpdateUserID Where StaffID=:pStaffID";
+                    sql += " ,UpdateUserID=:pUpdateUserID Where StaffID=:pStaffID";
 
-                    hrResultEntity.OperateStatus += tran.ExecuteNonQuery(CommandInfo, lstParsUpdate.ToArray());
+                    hrResultEntity.OperateStatus += tran.ExecuteNonQuery(sql, lstParsUpdate.ToArray());
 
                     //如果设置为试用期，则保存试用期记录
                     if (staffRecordEntity.ExProbationEndDate.HasValue)
@@ -285,8 +285,8 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                                            new OracleParameter(":Staffid",OracleDbType.Int32,pUserId,ParameterDirection.Input),            
                                            new OracleParameter(":opTimeStamp",OracleDbType.TimeStamp,pOPTimeStamp,ParameterDirection.Input)
                                        };
-                string CommandInfo = "SELECT * FROM TP_HR_Staff WHERE Staffid =:Staffid And OPTimeStamp= :opTimeStamp";
-                System.Data.DataTable dtResult = tran.GetSqlResultToDt(CommandInfo, getPar);
+                string sql = "SELECT * FROM TP_HR_Staff WHERE Staffid =:Staffid And OPTimeStamp= :opTimeStamp";
+                System.Data.DataTable dtResult = tran.GetSqlResultToDt(sql, getPar);
                 if (dtResult == null || !(dtResult.Rows.Count > 0))
                 {
                     tran.Commit();
@@ -301,8 +301,8 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                                                   new OracleParameter(":staffRecordID",OracleDbType.Int32,pStaffRecord.StaffRecordID,ParameterDirection.Input),            
                                                   new OracleParameter(":oPTimeStamp",OracleDbType.TimeStamp,pStaffRecord.OPTimeStamp,ParameterDirection.Input)
                                                };
-                CommandInfo = "SELECT * FROM TP_HR_STAFFRECORD WHERE StaffRecordID = :staffRecordID And OPTimeStamp = :oPTimeStamp";
-                System.Data.DataTable dtResultRecord = tran.GetSqlResultToDt(CommandInfo, getParRecord);
+                sql = "SELECT * FROM TP_HR_STAFFRECORD WHERE StaffRecordID = :staffRecordID And OPTimeStamp = :oPTimeStamp";
+                System.Data.DataTable dtResultRecord = tran.GetSqlResultToDt(sql, getParRecord);
                 if (dtResultRecord == null || !(dtResultRecord.Rows.Count > 0))
                 {
                     tran.Commit();
@@ -326,20 +326,20 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     lstParsUpdate.Add(new OracleParameter(":pStaffID", OracleDbType.Int32, pUserId, ParameterDirection.Input));
 
 
-                    CommandInfo = " UPDATE  TP_HR_STAFF SET  OrganizationID = :organizationID ,StaffStatus=:staffStatus ,ExProbationEndDate=:exProbationEndDate";
+                    sql = " UPDATE  TP_HR_STAFF SET  OrganizationID = :organizationID ,StaffStatus=:staffStatus ,ExProbationEndDate=:exProbationEndDate";
                     if (pStaffRecord.TargetJobs != -1000)
                     {
-                        CommandInfo += " ,Jobs = :jobs";
+                        sql += " ,Jobs = :jobs";
                         lstParsUpdate.Add(new OracleParameter(":jobs", OracleDbType.Int32, pStaffRecord.TargetJobs, ParameterDirection.Input));
                     }
                     if (pStaffRecord.TargetPost != -1000)
                     {
-                        CommandInfo += " ,Post = :post";
+                        sql += " ,Post = :post";
                         lstParsUpdate.Add(new OracleParameter(":post", OracleDbType.Int32, pStaffRecord.TargetPost, ParameterDirection.Input));
                     }
-                    CommandInfo += " ,UpdateUserID=:pUpdateUserID Where StaffID=:pStaffID";
+                    sql += " ,UpdateUserID=:pUpdateUserID Where StaffID=:pStaffID";
 
-                    hrResultEntity.OperateStatus += tran.ExecuteNonQuery(CommandInfo, lstParsUpdate.ToArray());
+                    hrResultEntity.OperateStatus += tran.ExecuteNonQuery(sql, lstParsUpdate.ToArray());
 
                     //如果设置为试用期，则保存试用期记录
                     if (pStaffRecord.ExProbationEndDate.HasValue)

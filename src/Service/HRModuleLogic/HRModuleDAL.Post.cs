@@ -102,14 +102,14 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 }
                 if (staffRecordEntity.ApprovalStatus == 3)
                 {
-                    string txtUpPost = @" UPDATE  TP_HR_STAFF SET Post = :post,UpdateUserID=:pUpdateUserID  Where StaffID=:pStaffID";
+                    string sqlUpdatePost = @" UPDATE  TP_HR_STAFF SET Post = :post,UpdateUserID=:pUpdateUserID  Where StaffID=:pStaffID";
                     OracleParameter[] oracleParameters = 
                     { 
                          new OracleParameter(":post", OracleDbType.Int32, staffRecordEntity.TargetPost, ParameterDirection.Input), 
                          new OracleParameter(":pUpdateUserID", OracleDbType.Int32, sUserInfo.UserID, ParameterDirection.Input), 
                          new OracleParameter(":pStaffID", OracleDbType.Int32, staffRecordEntity.StaffID, ParameterDirection.Input),
                     };
-                    hrResultEntity.OperateStatus += tran.ExecuteNonQuery(txtUpPost, oracleParameters);
+                    hrResultEntity.OperateStatus += tran.ExecuteNonQuery(sqlUpdatePost, oracleParameters);
                 }
                 tran.Commit();
                 tran.Disconnect();
@@ -169,14 +169,14 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 hrResultEntity.OperateStatus += UpdateHRApprovalInfo(dtHRStaff, dtStaffRecord, pState,pMemo, sUserInfo, tran);//更新记录审批信息
                 if (pState)//通过同意
                 {
-                    string txtUpPost = @" UPDATE  TP_HR_STAFF SET Post = :post,UpdateUserID=:pUpdateUserID  Where StaffID=:pStaffID";
+                    string sqlUpdatePost = @" UPDATE  TP_HR_STAFF SET Post = :post,UpdateUserID=:pUpdateUserID  Where StaffID=:pStaffID";
                     OracleParameter[] oracleParameters = 
                     { 
                          new OracleParameter(":post", OracleDbType.Int32, pStaffRecord.TargetPost, ParameterDirection.Input), 
                          new OracleParameter(":pUpdateUserID", OracleDbType.Int32, sUserInfo.UserID, ParameterDirection.Input), 
                          new OracleParameter(":pStaffID", OracleDbType.Int32, pUserId, ParameterDirection.Input),
                     };
-                    hrResultEntity.OperateStatus += tran.ExecuteNonQuery(txtUpPost, oracleParameters);
+                    hrResultEntity.OperateStatus += tran.ExecuteNonQuery(sqlUpdatePost, oracleParameters);
                 }
                 tran.Commit();
                 tran.Disconnect();

@@ -78,7 +78,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     #region 新增离职记录sql
                     //序列
                     String newStaffRecordID = iDBTransaction.GetSqlResultToStr(@"Select SEQ_HR_STAFFRECORD_ID.nextval from dual", null);
-                    string sqliRecord = " INSERT INTO TP_HR_STAFFRECORD (StaffRecordID,StaffID,StaffCode,RecordDate,RecordType,OriginalStaffStatus,OriginalJobs,OriginalOrganizationID,OriginalPost,TargetStaffStatus,TargetJobs,TargetOrganizationID,TargetPost,Applicant,Reason,Suggestion,ApprovalStatus,Approver,ApprovalDate,Remarks,AccountID,ValueFlag,CreateUserID,UpdateUserID) VALUES  (:StaffRecordID,:StaffID,:StaffCode,:RecordDate,:RecordType,:OriginalStaffStatus,:OriginalJobs,:OriginalOrganizationID,:OriginalPost,:TargetStaffStatus,:TargetJobs,:TargetOrganizationID,:TargetPost,:Applicant,:Reason,:Suggestion,:ApprovalStatus,:Approver,FUN_CMN_GetAccountDate(:ACCOUNTID),:Remarks,:AccountID,:ValueFlag,:CreateUserID,:UpdateUserID )";
+                    string sqlInsertRecord = " INSERT INTO TP_HR_STAFFRECORD (StaffRecordID,StaffID,StaffCode,RecordDate,RecordType,OriginalStaffStatus,OriginalJobs,OriginalOrganizationID,OriginalPost,TargetStaffStatus,TargetJobs,TargetOrganizationID,TargetPost,Applicant,Reason,Suggestion,ApprovalStatus,Approver,ApprovalDate,Remarks,AccountID,ValueFlag,CreateUserID,UpdateUserID) VALUES  (:StaffRecordID,:StaffID,:StaffCode,:RecordDate,:RecordType,:OriginalStaffStatus,:OriginalJobs,:OriginalOrganizationID,:OriginalPost,:TargetStaffStatus,:TargetJobs,:TargetOrganizationID,:TargetPost,:Applicant,:Reason,:Suggestion,:ApprovalStatus,:Approver,FUN_CMN_GetAccountDate(:ACCOUNTID),:Remarks,:AccountID,:ValueFlag,:CreateUserID,:UpdateUserID )";
 
                     OracleParameter[] p1 = new OracleParameter[]
 					{
@@ -108,7 +108,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 					};
                     #endregion
 
-                    hre.OperateStatus = iDBTransaction.ExecuteNonQuery(sqliRecord, p1);
+                    hre.OperateStatus = iDBTransaction.ExecuteNonQuery(sqlInsertRecord, p1);
                     hre.HRStaffRecordID = Convert.ToInt32(newStaffRecordID);
                 }
                 #endregion
