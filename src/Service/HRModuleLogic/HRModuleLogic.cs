@@ -412,11 +412,11 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 };
                 var result = conn.ExecStoredProcedure("PRO_HR_StaffAttendance", parms);
                 DataTable dt = result.Tables[0].Clone();
-                DataSet myresult = new DataSet();
-                myresult.Tables.Add(dt);
+                DataSet resultDataSet = new DataSet();
+                resultDataSet.Tables.Add(dt);
                 if (searchAttendanceEntity.StaffID == null || searchAttendanceEntity.StartAttendanceDate == null || searchAttendanceEntity.EndAttendanceDate == null)
                 {
-                    return myresult;
+                    return resultDataSet;
                 }
                 //此情况下才生成缺勤记录
                 string sql = @"Select TP_HR_Staff.STAFFID, TP_HR_Staff.StaffCode, TP_HR_Staff.StaffName, TP_HR_Staff.IDCardNo
@@ -502,7 +502,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                         #endregion
                     }
                 }
-                return myresult;
+                return resultDataSet;
             }
             catch (Exception err)
             {
