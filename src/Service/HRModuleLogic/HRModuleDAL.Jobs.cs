@@ -147,14 +147,14 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     {
                         string sql = "INSERT INTO TP_HR_StaffProbation(StaffID,JobsID,BeginDate,AccountID,CreateUserID,UpdateUserID) " +
                                           "VALUES (:StaffID,:JobsID,sysdate,:AccountID,:CreateUserID,:UpdateUserID)";
-                        OracleParameter[] param1 = new OracleParameter[]{
+                        OracleParameter[] parasStaffProb = new OracleParameter[]{
                             new OracleParameter(":StaffID",OracleDbType.Int32, staffRecordEntity.StaffID,ParameterDirection.Input),
                             new OracleParameter(":JobsID",OracleDbType.Int32, staffRecordEntity.TargetJobs, ParameterDirection.Input),
                              new OracleParameter(":AccountID", OracleDbType.Int32, sUserInfo.AccountID, ParameterDirection.Input),
                             new OracleParameter(":CreateUserID", OracleDbType.Int32,sUserInfo.UserID, ParameterDirection.Input),
                            new OracleParameter(":UpdateUserID", OracleDbType.Int32,sUserInfo.UserID, ParameterDirection.Input)
                         };
-                        hrResultEntity.OperateStatus += tran.ExecuteNonQuery(sql, param1);
+                        hrResultEntity.OperateStatus += tran.ExecuteNonQuery(sql, parasStaffProb);
                     }
                  }
                 tran.Commit();
@@ -243,14 +243,14 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     {
                         string sql = "INSERT INTO TP_HR_StaffProbation(StaffID,JobsID,BeginDate,AccountID,CreateUserID,UpdateUserID) " +
                                           "VALUES (:StaffID,:JobsID,sysdate,:AccountID,:CreateUserID,:UpdateUserID)";
-                        OracleParameter[] param1 = new OracleParameter[]{
+                        OracleParameter[] parasStaffProb = new OracleParameter[]{
                             new OracleParameter(":StaffID",OracleDbType.Int32,pUserId,ParameterDirection.Input),
                             new OracleParameter(":JobsID",OracleDbType.Int32,pStaffRecord.TargetJobs,ParameterDirection.Input),
                             new OracleParameter(":AccountID",OracleDbType.Int32,sUserInfo.AccountID,ParameterDirection.Input),
                             new OracleParameter(":CreateUserID",OracleDbType.Int32,sUserInfo.UserID,ParameterDirection.Input),
                             new OracleParameter(":UpdateUserID",OracleDbType.Int32,sUserInfo.UserID,ParameterDirection.Input)//修改人=审核人ID
                         };
-                        hrResultEntity.OperateStatus += tran.ExecuteNonQuery(sql, param1);
+                        hrResultEntity.OperateStatus += tran.ExecuteNonQuery(sql, parasStaffProb);
                     }
                 }
                 #endregion

@@ -101,7 +101,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 //审批通过直接修改员工基本信息
                 if (staffrecord.ApprovalStatus == 3)//审批通过
                 {
-                    string sqlstr4 = " UPDATE  TP_HR_STAFF SET StaffStatus=:pStaffStatus,EntryDate=FUN_CMN_GetAccountDate(:pACCOUNTID),UpdateUserID=:pUpdateUserID,OrganizationID=:OrganizationID,Post=:Post,Jobs=:Jobs,TurnoverDate=NULL  Where StaffID=:pStaffID";
+                    string sqlUpdateStaff = " UPDATE  TP_HR_STAFF SET StaffStatus=:pStaffStatus,EntryDate=FUN_CMN_GetAccountDate(:pACCOUNTID),UpdateUserID=:pUpdateUserID,OrganizationID=:OrganizationID,Post=:Post,Jobs=:Jobs,TurnoverDate=NULL  Where StaffID=:pStaffID";
                     paras = new OracleParameter[] 
                     { 		
                         new OracleParameter(":pStaffStatus", OracleDbType.Int32, staffrecord.TargetStaffStatus, ParameterDirection.Input),
@@ -112,11 +112,11 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                         new OracleParameter(":Post", OracleDbType.Int32, staffrecord.TargetPost, ParameterDirection.Input),
                         new OracleParameter(":Jobs", OracleDbType.Int32, staffrecord.TargetJobs, ParameterDirection.Input)
                      };
-                    backinfo.OperateStatus += db.ExecuteNonQuery(sqlstr4, paras);
+                    backinfo.OperateStatus += db.ExecuteNonQuery(sqlUpdateStaff, paras);
                     //records to TP_HR_StaffProbation when staff is turn to  probationary
                     if (staffrecord.TargetStaffStatus == 1)
                     {
-                        string sqlstr5 = "INSERT INTO TP_HR_StaffProbation(StaffID,JobsID,BeginDate,AccountID,CreateUserID,UpdateUserID) VALUES (:StaffID,:JobsID,sysdate,:AccountID,:CreateUserID,:UpdateUserID)";
+                        string sqlStaffProb = "INSERT INTO TP_HR_StaffProbation(StaffID,JobsID,BeginDate,AccountID,CreateUserID,UpdateUserID) VALUES (:StaffID,:JobsID,sysdate,:AccountID,:CreateUserID,:UpdateUserID)";
                         OracleParameter[] parasStaffProb = new OracleParameter[] 
                         {
                             new OracleParameter(":StaffID", OracleDbType.Int32, staffrecord.StaffID, ParameterDirection.Input),
@@ -125,7 +125,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                             new OracleParameter(":CreateUserID",OracleDbType.Int32, sUserInfo.UserID, ParameterDirection.Input),
                             new OracleParameter(":UpdateUserID", OracleDbType.Int32, sUserInfo.UserID, ParameterDirection.Input)
                         };
-                        backinfo.OperateStatus += db.ExecuteNonQuery(sqlstr5, parasStaffProb);
+                        backinfo.OperateStatus += db.ExecuteNonQuery(sqlStaffProb, parasStaffProb);
                     }			
                 }
                 db.Commit();

@@ -61,11 +61,11 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 {
                     //检查是否存在提交申请的离职记录
                     string sql = "SELECT Count(*) FROM TP_HR_STAFFRECORD WHERE Staffid =:Staffid And ApprovalStatus=0 And ValueFlag = 1";
-                    OracleParameter[] p2 = new OracleParameter[]
+                    OracleParameter[] parasCount = new OracleParameter[]
 					{
 						new OracleParameter(":Staffid",OracleDbType.Int32,pUserId,ParameterDirection.Input)
 					};
-                    string count = iDBTransaction.GetSqlResultToStr(sql, p2);
+                    string count = iDBTransaction.GetSqlResultToStr(sql, parasCount);
                     if (count != "0")
                     {
                         iDBTransaction.Commit();
@@ -80,7 +80,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     String newStaffRecordID = iDBTransaction.GetSqlResultToStr(@"Select SEQ_HR_STAFFRECORD_ID.nextval from dual", null);
                     string sqlInsertRecord = " INSERT INTO TP_HR_STAFFRECORD (StaffRecordID,StaffID,StaffCode,RecordDate,RecordType,OriginalStaffStatus,OriginalJobs,OriginalOrganizationID,OriginalPost,TargetStaffStatus,TargetJobs,TargetOrganizationID,TargetPost,Applicant,Reason,Suggestion,ApprovalStatus,Approver,ApprovalDate,Remarks,AccountID,ValueFlag,CreateUserID,UpdateUserID) VALUES  (:StaffRecordID,:StaffID,:StaffCode,:RecordDate,:RecordType,:OriginalStaffStatus,:OriginalJobs,:OriginalOrganizationID,:OriginalPost,:TargetStaffStatus,:TargetJobs,:TargetOrganizationID,:TargetPost,:Applicant,:Reason,:Suggestion,:ApprovalStatus,:Approver,FUN_CMN_GetAccountDate(:ACCOUNTID),:Remarks,:AccountID,:ValueFlag,:CreateUserID,:UpdateUserID )";
 
-                    OracleParameter[] p1 = new OracleParameter[]
+                    OracleParameter[] parasInsertRecord = new OracleParameter[]
 					{
 						new OracleParameter(":StaffRecordID",OracleDbType.Int32,Convert.ToInt32(newStaffRecordID),ParameterDirection.Input),
 						new OracleParameter(":StaffID",OracleDbType.Int32,pStaffRecord.StaffID,ParameterDirection.Input),
@@ -108,7 +108,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 					};
                     #endregion
 
-                    hre.OperateStatus = iDBTransaction.ExecuteNonQuery(sqlInsertRecord, p1);
+                    hre.OperateStatus = iDBTransaction.ExecuteNonQuery(sqlInsertRecord, parasInsertRecord);
                     hre.HRStaffRecordID = Convert.ToInt32(newStaffRecordID);
                 }
                 #endregion
@@ -117,13 +117,13 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 else if (pStatus == WCFConstant.FormMode.Edit)
                 {
                     //检查时间戳	
-                    string sql1 = "SELECT Count(*) FROM TP_HR_STAFFRECORD WHERE StaffRecordID = " + pStaffRecord.StaffRecordID + " And OPTimeStamp = :OPTimeStamp";
-                    OracleParameter[] p3 = new OracleParameter[]
+                    string sql = "SELECT Count(*) FROM TP_HR_STAFFRECORD WHERE StaffRecordID = " + pStaffRecord.StaffRecordID + " And OPTimeStamp = :OPTimeStamp";
+                    OracleParameter[] parasCount = new OracleParameter[]
 					{
 						 new OracleParameter(":OPTimeStamp",OracleDbType.TimeStamp,pStaffRecord.OPTimeStamp,ParameterDirection.Input)
 					};
-                    string count1 = iDBTransaction.GetSqlResultToStr(sql1, p3);
-                    if ("0".Equals(count1))
+                    string count = iDBTransaction.GetSqlResultToStr(sql, parasCount);
+                    if ("0".Equals(count))
                     {
                         iDBTransaction.Commit();
                         iDBTransaction.Disconnect();
@@ -134,7 +134,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     #region 修改离职记录sql
                     string sqlUPRecord = " UPDATE  TP_HR_STAFFRECORD SET RecordDate=:RecordDate,Applicant=:Applicant,Reason=:Reason,Suggestion=:Suggestion,Remarks = :Remarks,UpdateUserID=:UpdateUserID  Where StaffRecordID=:StaffRecordID";
 
-                    OracleParameter[] p4 = new OracleParameter[]
+                    OracleParameter[] parasUPRecord = new OracleParameter[]
 					{										
 						new OracleParameter(":RecordDate",OracleDbType.Date,pStaffRecord.RecordDate,ParameterDirection.Input),
 						new OracleParameter(":Applicant",OracleDbType.Int32,pStaffRecord.Applicant,ParameterDirection.Input),	
@@ -146,7 +146,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 					};
                     #endregion
 
-                    hre.OperateStatus = iDBTransaction.ExecuteNonQuery(sqlUPRecord, p4);
+                    hre.OperateStatus = iDBTransaction.ExecuteNonQuery(sqlUPRecord, parasUPRecord);
                     hre.HRStaffRecordID = pStaffRecord.StaffRecordID;
                 }
                 #endregion
@@ -156,14 +156,14 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 if (pStaffRecord.ApprovalStatus == 3)
                 {
                     string sqlUPStaff = " UPDATE  TP_HR_STAFF SET StaffStatus=3,TurnoverDate=FUN_CMN_GetAccountDate(:pACCOUNTID),UpdateUserID=:pUpdateUserID  Where StaffID=:pStaffID";
-                    OracleParameter[] p5 = new OracleParameter[]
+                    OracleParameter[] parasUPStaff = new OracleParameter[]
 					{
 						new OracleParameter(":pACCOUNTID",OracleDbType.Int32,sUserInfo.AccountID,ParameterDirection.Input),
 						new OracleParameter(":pUpdateUserID",OracleDbType.Int32,sUserInfo.UserID,ParameterDirection.Input),
 						new OracleParameter(":pStaffID",OracleDbType.Int32,pUserId,ParameterDirection.Input)
 					};
 
-                    hre.OperateStatus += iDBTransaction.ExecuteNonQuery(sqlUPStaff, p5);
+                    hre.OperateStatus += iDBTransaction.ExecuteNonQuery(sqlUPStaff, parasUPStaff);
                 }
                 #endregion
 
@@ -227,7 +227,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 turnoverRecord.ApprovalStatus = 3;//已批准
                 turnoverRecord.Remarks = "一键离职";
 
-                int count1 = 0;
+                int recordCount = 0;
                 #region 写入离职记录
                 //写入离职记录
                 sqlUpdate = " INSERT INTO TP_HR_STAFFRECORD (StaffRecordID,StaffID,StaffCode,RecordDate,RecordType,OriginalStaffStatus,OriginalJobs,OriginalOrganizationID,OriginalPost,TargetStaffStatus,TargetJobs,TargetOrganizationID,TargetPost,Applicant,Reason,Suggestion,ApprovalStatus,Approver,ApprovalDate,Remarks,AccountID,ValueFlag,CreateUserID,UpdateUserID) VALUES  (:StaffRecordID,:StaffID,:StaffCode,:RecordDate,:RecordType,:OriginalStaffStatus,:OriginalJobs,:OriginalOrganizationID,:OriginalPost,:TargetStaffStatus,:TargetJobs,:TargetOrganizationID,:TargetPost,:Applicant,:Reason,:Suggestion,:ApprovalStatus,:Approver,FUN_CMN_GetAccountDate(:ACCOUNTID),:Remarks,:AccountID,:ValueFlag,:CreateUserID,:UpdateUserID )";
@@ -236,7 +236,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 {
                     //询编码
                     newStaffRecordID = iDBTransaction.GetSqlResultToStr(@"Select SEQ_HR_STAFFRECORD_ID.nextval from dual", null);
-                    OracleParameter[] p1 = new OracleParameter[]
+                    OracleParameter[] parasInsertRecord = new OracleParameter[]
 					{
 						new OracleParameter(":StaffRecordID",OracleDbType.Int32,Convert.ToInt32(newStaffRecordID),ParameterDirection.Input),
 						new OracleParameter(":StaffID",OracleDbType.Int32,Convert.ToInt32(dr["staffID"]),ParameterDirection.Input),
@@ -262,14 +262,14 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 						new OracleParameter(":CreateUserID",OracleDbType.Int32,sUserInfo.UserID,ParameterDirection.Input),
 						new OracleParameter(":UpdateUserID",OracleDbType.Int32,sUserInfo.UserID,ParameterDirection.Input)
 					};
-                    count1 = iDBTransaction.ExecuteNonQuery(sqlUpdate, p1);
+                    recordCount = iDBTransaction.ExecuteNonQuery(sqlUpdate, parasInsertRecord);
                 }
 
                 #endregion
 
                 iDBTransaction.Commit();
                 iDBTransaction.Disconnect();
-                if (count > 0 && count1 > 0)
+                if (count > 0 && recordCount > 0)
                 {
                     sre.Status = ServiceResultStatus.Succees;
                 }
@@ -347,9 +347,9 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 turnoverRecord.ApprovalStatus = 3;//已批准
                 turnoverRecord.Remarks = "一键导入离职";
 
-                int count1 = 0;
+                int recordCount = 0;
                 sqlUpdate = "INSERT INTO TP_HR_STAFFRECORD(StaffRecordID,StaffID,StaffCode,RecordDate,RecordType,OriginalStaffStatus,OriginalJobs,OriginalOrganizationID,OriginalPost,TargetStaffStatus,TargetJobs,TargetOrganizationID,TargetPost,Applicant,Reason,Suggestion,ApprovalStatus,Approver,ApprovalDate,Remarks,AccountID,ValueFlag,CreateUserID,UpdateUserID) SELECT SEQ_HR_STAFFRECORD_ID.nextval,StaffID,StaffCode,SYSDATE,:RecordType,StaffStatus,Jobs,OrganizationID,POST,:TargetStaffStatus,Jobs,OrganizationID,POST,:Applicant,:Reason,:Suggestion,:ApprovalStatus,:Approver,SYSDATE,:Remarks,:AccountID,:ValueFlag,:CreateUserID,:UpdateUserID FROM TP_HR_STAFF WHERE StaffID IN (" + sre.Result + ")";
-                OracleParameter[] p1 = new OracleParameter[]
+                OracleParameter[] parasInsertRecord = new OracleParameter[]
 				{
 					new OracleParameter(":RecordType",OracleDbType.Int32,6,ParameterDirection.Input),
 					new OracleParameter(":TargetStaffStatus",OracleDbType.Int32,3,ParameterDirection.Input),
@@ -366,7 +366,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
 				};
 
                 if (sre.Result.Length > 0)
-                    count1 = iDBTransaction.ExecuteNonQuery(sqlUpdate, p1);
+                    recordCount = iDBTransaction.ExecuteNonQuery(sqlUpdate, parasInsertRecord);
 
                 int count = 0;
                 sqlUpdate = string.Empty;
@@ -406,7 +406,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                     sre.Message = "以下员工编码在系统中不存在或已离职或停用（其他已导入）:" + System.Environment.NewLine + sb.ToString(0, sb.Length - 1);
                     return sre;
                 }
-                if (count > 0 && count1 > 0)
+                if (count > 0 && recordCount > 0)
                 {
                     sre.Status = ServiceResultStatus.Succees;
                 }

@@ -694,13 +694,13 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
         private static bool GetStaffAttendanceIsSettlementFlag(IDBConnection pConn, int? pStaffID, DateTime? pAttendanceDate, SUserInfo sUserInfo)
         {
             string sql = @"Select max(SettlementFlag) From TP_HR_StaffAttendance Where StaffID = :pStaffID And AttendanceDate = :pAttendanceDate And AccountID = :pAccountID";
-            OracleParameter[] parms1 = new OracleParameter[]
+            OracleParameter[] parms = new OracleParameter[]
             {
                 new OracleParameter("pStaffID",OracleDbType.Int32,pStaffID,ParameterDirection.Input),
                 new OracleParameter("pAttendanceDate",OracleDbType.Date,pAttendanceDate,ParameterDirection.Input),
                 new OracleParameter("pAccountID",OracleDbType.Int32,sUserInfo.AccountID,ParameterDirection.Input)
             };
-            string result = pConn.GetSqlResultToStr(sql, parms1);
+            string result = pConn.GetSqlResultToStr(sql, parms);
             if (!string.IsNullOrEmpty(result))
             {
                 if (((int)SettlementFlag.Settled).ToString().Equals(result))
