@@ -436,14 +436,14 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                         end = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
                     }
 
-                    for (DateTime i = start; i <= end; i = i.AddDays(1))
+                    for (DateTime attendanceDate = start; attendanceDate <= end; attendanceDate = attendanceDate.AddDays(1))
                     {
                         DataRow dr = dt.NewRow();
                         dr["StaffID"] = drStaff["StaffID"];
                         dr["StaffCode"] = drStaff["StaffCode"];
                         dr["StaffName"] = drStaff["StaffName"];
                         dr["IDCardNo"] = drStaff["IDCardNo"];
-                        dr["AttendanceDate"] = i;
+                        dr["AttendanceDate"] = attendanceDate;
                         //循环中判断员工是否已有考勤记录，如果有的话赋上值
                         dr["CardNumber"] = string.Empty;
                         dr["AttendanceStatus"] = (int)AttendanceStatus.FullDay;
@@ -460,7 +460,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                             if (result.Tables[0].Rows.Count > 0)
                             {
                                 string filter = "StaffID = " + result.Tables[0].Rows[0]["StaffID"].ToString()
-                                    + " And AttendanceDate = '" + i + "'";
+                                    + " And AttendanceDate = '" + attendanceDate + "'";
                                 DataRow[] resultDR = result.Tables[0].Select(filter);
                                 if (resultDR != null && resultDR.Length > 0)
                                 {
@@ -493,7 +493,7 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                         {
                             staffID = Convert.ToInt32(dr["StaffID"].ToString());
                         }
-                        bool isSettlementFlag = GetStaffAttendanceIsSettlementFlag(conn, staffID, i, sUserInfo);
+                        bool isSettlementFlag = GetStaffAttendanceIsSettlementFlag(conn, staffID, attendanceDate, sUserInfo);
                         if (!isSettlementFlag)
                         {
                             dt.Rows.Add(dr);
