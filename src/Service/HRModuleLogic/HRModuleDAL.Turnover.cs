@@ -117,9 +117,10 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 else if (pStatus == WCFConstant.FormMode.Edit)
                 {
                     //检查时间戳	
-                    string sql = "SELECT Count(*) FROM TP_HR_STAFFRECORD WHERE StaffRecordID = " + pStaffRecord.StaffRecordID + " And OPTimeStamp = :OPTimeStamp";
+                    string sql = "SELECT Count(*) FROM TP_HR_STAFFRECORD WHERE StaffRecordID = :StaffRecordID And OPTimeStamp = :OPTimeStamp";
                     OracleParameter[] parasCount = new OracleParameter[]
 					{
+						 new OracleParameter(":StaffRecordID",OracleDbType.Int32,pStaffRecord.StaffRecordID,ParameterDirection.Input),
 						 new OracleParameter(":OPTimeStamp",OracleDbType.TimeStamp,pStaffRecord.OPTimeStamp,ParameterDirection.Input)
 					};
                     string count = iDBTransaction.GetSqlResultToStr(sql, parasCount);
