@@ -92,9 +92,10 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
             try
             {
                 conn.Open();
-                string sql = "select 1 from TP_HR_STAFF where accountID=" + sUserInfo.AccountID + " and staffCode=:staffCode";
+                string sql = "select 1 from TP_HR_STAFF where accountID=:accountID and staffCode=:staffCode";
                 OracleParameter[] parms =
                 {
+                    new OracleParameter(":accountID",OracleDbType.Int32,sUserInfo.AccountID,ParameterDirection.Input),
                     new OracleParameter(":staffCode",OracleDbType.Varchar2,staffCode,ParameterDirection.Input)
                 };
                 DataSet ds = conn.GetSqlResultToDs(sql, parms);
@@ -1145,9 +1146,13 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                                   ON staffInfo.Organizationid = organizationInfo.Organizationid
                                   Inner join TP_MST_POST postInfo
                                   ON staffInfo.Post = postInfo.Postid 
-                                  where TP_SSM_StaffSalary.SalarySettlementID = " + MainId;
+                                  where TP_SSM_StaffSalary.SalarySettlementID = :SalarySettlementID";
+                OracleParameter[] parms =
+                {
+                    new OracleParameter(":SalarySettlementID",OracleDbType.Int32,MainId,ParameterDirection.Input)
+                };
 
-                DataSet ds = conn.GetSqlResultToDs(sql, null);
+                DataSet ds = conn.GetSqlResultToDs(sql, parms);
 
                 if(MainId == 0)
                 {
@@ -1183,8 +1188,8 @@ namespace Brisalin.LANLEVO.PRD.Service.HRModuleLogic
                 }
                 else
                 {
-                    sql = @"Select * from TP_SSM_SalarySettlement where SalarySettlementID = " + MainId;
-                    ds.Tables.Add(conn.GetSqlResultToDt(sql, null));
+                    sql = @"Select * from TP_SSM_SalarySettlement where SalarySettlementID = :SalarySettlementID";
+                    ds.Tables.Add(conn.GetSqlResultToDt(sql, parms));
                 }
 
                 return ds;
